@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WheelData {
+    public Transform position;
+    public int lastSkidmark = -1;
+}

@@ -1,0 +1,160 @@
+using UnityEngine;
+
+public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
+
+    public static bool _hasBeenRewarded = false;
+
+    public override string getName() { return "vungle-prompt"; }
+
+        private bool _rewarded;
+    private int _rewardVC;
+    private int _rewardVG;
+    private string _rewardVGItem;
+
+	public SfLibAdIntegrationVunglePrompt() {
+        VungleAndroidManager.onVungleViewEvent += VideoWatched;
+
+    }
+
+    private void VideoWatched(double watched, double length)
+    {
+        if (_rewarded  &&  watched == length)
+        {
+            Reward();
+        }
+    }
+
+    private void vungleMoviePlayedEvent(System.Collections.Generic.Dictionary<string,object> data)
+    {
+        if (_rewarded)
+        {
+            Reward();
+        }
+    }
+
+    public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) 
+    {
+        if (tp != SfAd.AdType.VIDEO) return false;
+        return true; 
+    }
+
+    public override void cacheAd(string placement,SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
+
+        if(VungleAndroid.isVideoAvailable())
+        {
+            Debug.Log("FOUND VUNGLE ADVERT!");
+            fireCache(placement);
+        }else
+        {
+            Debug.Log("*NO* VUNGLE ADVERT FOUND!");
+            fireCacheFailed(placement);
+        }
+    }
+
+    public override void showAd(string placement,SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) 
+    {
+
+        _hasBeenRewarded = false;
+        
+        if (rw == SfAd.Rewards.NONE)
+        {
+            _rewarded = false;
+            VungleAndroid.displayAdvert();
+            fireShowDone(placement);
+        }
+        else
+        {
+            bool confirmed = false;
+            Sparrow sfGame = Sparrow.GetInstance();
+            string vcTt = "Coins";
+            string conTt = SfVungleConfig._confirmVCTitle, conClsTt = SfVungleConfig._confirmVCDescription;
+            int amount = SfVungleConfig._vcReward;
+
+            if (customRw == SfAd.CustomRewards.VC)
+            {
+                if (sfGame != null)
+                {
+                    vcTt = sfGame.vcName;
+                    conTt = conTt.Replace("##vc-name##", vcTt);
+                    conClsTt = conClsTt.Replace("##vc-name##", vcTt);
+                    conTt = conTt.Replace("##amount##", string.Empty+amount);
+                    conClsTt = conClsTt.Replace("##amount##", string.Empty+amount);
+                    confirmed = true;
+                }
+
+                _rewardVC = amount;
+                _rewardVG = 0;
+                _rewardVGItem = null;
+            }
+            else
+            {
+                string vgTt = "Item";
+                amount = vgAmount;
+
+                conTt = SfVungleConfig._confirmVGTitle;
+                conClsTt = SfVungleConfig._confirmVGDescription;
+
+                _rewardVC = 0;
+                _rewardVG = vgAmount;
+                _rewardVGItem = vgUid;
+
+                if (sfGame != null && vgUid != null && vgUid.Length > 0)
+                {
+                    SfVirtualGood itm = sfGame.VgGetItem(vgUid);
+                    if (itm != null)
+                    {
+                        vgTt = itm.title;
+                        vcTt = sfGame.vcName;
+
+                        conTt = conTt.Replace("##vc-name##", vcTt);
+                        conClsTt = conClsTt.Replace("##vc-name##", vcTt);
+                        conTt = conTt.Replace("##amount##", string.Empty + amount);
+                        conClsTt = conClsTt.Replace("##amount##", string.Empty + amount);
+
+                        conTt = conTt.Replace("##vg-name##", vgTt);
+                        conClsTt = conClsTt.Replace("##vg-name##", vgTt);
+                        confirmed = true;
+                    }
+                }
+
+            }
+
+            if (confirmed)
+            {
+                SfStandardDialog.QuickShowDialogYesNo(conTt, conClsTt, SfVungleConfig._confirmYes, SfVungleConfig._confirmNo, OnConfirm, null);
+                fireShowDone(placement);
+            }
+
+        }
+
+    }
+    public override bool canShowAd(string placement,SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) { return VungleAndroid.isVideoAvailable(); }
+
+    private void OnConfirm()
+    {
+        _rewarded = true;
+
+        Debug.Log("Show Vungle Advert");
+        VungleAndroid.displayIncentivizedAdvert(SfVungleConfig._showClose);
+    }
+
+    private void Reward()
+    {
+        Sparrow sp = Sparrow.GetInstance();
+        if (sp != null  &&  !_hasBeenRewarded)
+        {
+            _hasBeenRewarded = true;
+
+            if (_rewardVGItem != null  &&  _rewardVGItem.Length > 0)
+            {
+                sp.VgReward(_rewardVGItem, _rewardVG, "ad/vungle");
+            }else
+            {
+                sp.VcReward(_rewardVC, "ad/vungle");
+            }
+        }
+    }
+
+
+    
+	}

@@ -1,0 +1,107 @@
+using UnityEngine;
+
+/// <summary>
+/// Chartboost android ad integration for SfLibAdIntegration.
+/// </summary>
+public class SfLibAdIntegrationCBAndroid : SfLibAdIntegration {
+
+	private string lastGMGcachePlacement;
+	private string checkPlacement;
+
+	private SfChartBoostConfig _lccb;
+
+	public SfLibAdIntegrationCBAndroid(SfChartBoostConfig lccb) {
+		_lccb = lccb;
+
+		ChartboostAndroidManager.didFailToCacheMoreAppsEvent += didFailToLoadMoreAppsEvent;
+		ChartboostAndroidManager.didCacheInterstitialEvent += didCacheInterstitialEvent;
+		ChartboostAndroidManager.didCacheMoreAppsEvent += didCacheMoreAppsEvent;
+		ChartboostAndroidManager.didFailToCacheInterstitialEvent += didFailToLoadInterstitialEvent;
+	}
+	
+	public override string getName() {
+		return "chartboost";
+	}
+
+	public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
+		if (rw == SfAd.Rewards.Required) {
+			return false;
+		}
+		return true;
+	}
+	
+	public override void cacheAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
+		if (Sparrow.GetInstance() != null) {
+			if (!Sparrow.GetInstance().IsInternetConnected()) {
+				fireCacheFailed(placement);
+				return;	
+			}
+		}
+		if (tp == SfAd.AdType.Ad) {
+			if (ChartboostAndroid.hasCachedInterstitial(placement)) {
+				fireCache(placement);
+			} else {
+				ChartboostAndroid.cacheInterstitial(placement);
+			}
+		} else {
+			if (ChartboostAndroid.hasCachedMoreApps()) {
+				fireCache(placement);
+			} else {
+				lastGMGcachePlacement = placement;
+				ChartboostAndroid.cacheMoreApps();
+			}
+		}
+	}
+	
+	public override void showAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
+		if (Sparrow.GetInstance() != null) {
+			if (!Sparrow.GetInstance().IsInternetConnected()) {
+				return;	
+			}
+		}
+		if (tp == SfAd.AdType.Ad) {
+			ChartboostAndroid.showInterstitial(placement);
+			fireShowDone(placement);
+		} else {
+			ChartboostAndroid.showMoreApps();
+			fireShowDone(placement);
+		}
+			
+	}
+	
+	public override bool canShowAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
+		if (Sparrow.GetInstance() != null) {
+			if (Sparrow.GetInstance().IsInternetConnected()) {
+				return true;
+			} else {
+				return false;
+			}
+		} else {
+			return true;
+		}
+	}
+
+	#region Chartboost event handling
+	
+	private void didFailToLoadMoreAppsEvent() {
+		Debug.Log("didFailToLoadMoreAppsEvent");
+		fireCacheFailed(lastGMGcachePlacement);
+	}
+
+	private void didCacheInterstitialEvent(string location) {
+		Debug.Log("didCacheInterstitialEvent");
+		fireCache(location);
+	}
+
+	private void didCacheMoreAppsEvent() {
+		Debug.Log("didCacheMoreAppsEvent");
+		fireCache(lastGMGcachePlacement);
+	}
+
+	private void didFailToLoadInterstitialEvent(string location) {
+		Debug.Log("didFailToLoadInterstitialEvent");
+		fireCacheFailed(location);
+	}
+
+	#endregion
+}

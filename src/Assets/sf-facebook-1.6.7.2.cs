@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SfFacebookIcon : MonoBehaviour {
+
+	void OnClick() {
+		SfFacebookConfig.OpenFacebookPage();
+	}
+}

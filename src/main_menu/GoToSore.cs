@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class GoToStore: MenuButton {
+	
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+	
+	public override void OnTouch ()
+	{
+		CarInMainMenu.instance.ResetAllCars();
+		
+		CarInMainMenu.instance.Reset ();
+		ItemSelector.ResetPrice();
+		if (MainMenuManager.instance.currentId != 0)
+			MainMenuManager.instance.Back ();
+		MainMenuManager.instance.ChangeMenu(2);
+	}
+}

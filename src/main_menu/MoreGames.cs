@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class MoreGames : MenuButton {
+	
+	public SfAd _moreGames;
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {		
+	}
+	
+	public override void OnTouch ()
+	{
+		_moreGames.ShowAd();
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class STARTGAME : MenuButton {
+	
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+	
+	public override void OnTouch ()
+	{
+		LoopedEnviroment.loop = 0.0f;
+		MainMenuManager.instance.ChangeMenu(4);
+	}
+}
