@@ -37,7 +37,7 @@ public class SfLibAdIntegrationCBAndroid : SfLibAdIntegration {
 				return;	
 			}
 		}
-		if (tp == SfAd.AdType.Ad) {
+		if (tp == SfAd.AdType.Interstitial) {
 			if (ChartboostAndroid.hasCachedInterstitial(placement)) {
 				fireCache(placement);
 			} else {
@@ -59,7 +59,7 @@ public class SfLibAdIntegrationCBAndroid : SfLibAdIntegration {
 				return;	
 			}
 		}
-		if (tp == SfAd.AdType.Ad) {
+		if (tp == SfAd.AdType.Interstitial) {
 			ChartboostAndroid.showInterstitial(placement);
 			fireShowDone(placement);
 		} else {

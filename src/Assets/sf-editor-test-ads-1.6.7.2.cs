@@ -22,14 +22,14 @@ public class SfLibAdIntegrationEditor : SfLibAdIntegration {
 	}
 		
 	public override void showAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
-		if (tp == SfAd.AdType.Ad) {
+		if (tp == SfAd.AdType.Interstitial) {
 			Transform prefab = Object.Instantiate(_ed.prefabTestAd) as Transform;
 			TestAdUnit go = prefab.gameObject.GetComponent<TestAdUnit>();
 			go.integrator = this;
 			go.placement = placement;
-			if (rw != SfAd.Rewards.NoReward && customRw == SfAd.CustomRewards.NoReward) {
+			if (rw != SfAd.Rewards.Off && customRw == SfAd.CustomRewards.Off) {
 				go.virtualCurrency = _ed.vcReward;
-			} else if (rw != SfAd.Rewards.NoReward && customRw != SfAd.CustomRewards.NoReward) {
+			} else if (rw != SfAd.Rewards.Off && customRw != SfAd.CustomRewards.Off) {
 				go.integrator = this;
 				go.uidVirtualGood = vgUid;
 				go.amount = vgAmount;

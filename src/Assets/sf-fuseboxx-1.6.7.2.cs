@@ -30,7 +30,7 @@ public class SfLibAdIntegrationFuseboxx : SfLibAdIntegration {
 	}
 	
 	public override void cacheAd (string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
-		if (tp == SfAd.AdType.Ad) {
+		if (tp == SfAd.AdType.Interstitial) {
 			plc = placement;
 			FuseAPI.CheckAdAvailable();
 		} else {
@@ -40,7 +40,7 @@ public class SfLibAdIntegrationFuseboxx : SfLibAdIntegration {
 	}
 	
 	public override void showAd (string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
-		if (tp == SfAd.AdType.Ad) {
+		if (tp == SfAd.AdType.Interstitial) {
 			FuseAPI.ShowAd();
 		} else {
 			FuseAPI.DisplayMoreGames();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SfpExtAPI;
 using System;
 
 public class GameManager : SingletonBehaviour<GameManager> {

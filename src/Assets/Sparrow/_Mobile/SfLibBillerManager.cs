@@ -85,7 +85,7 @@ public class SfLibBillerManager
 
         foreach (KeyValuePair<SfBillerConfig.enBillers, SfLibBillerIntegration> kvp in _integrations)
         {
-            if (kvp.Key != SfBillerConfig.enBillers.BILLER_NONE)
+            if (kvp.Key != SfBillerConfig.enBillers.NONE)
             {
                 returnValue = kvp.Value;
                 break;
@@ -121,7 +121,7 @@ public class SfLibBillerManager
 
             if (_integration != null)
             {
-                if (_integration._state == SfLibBillerIntegration.enSfBillerState.STATE_IDLE)
+                if (_integration._state == SfLibBillerIntegration.enIntegrationState.UNINITIALIZED)
                 {
                     _integration.Initialise();
                 }

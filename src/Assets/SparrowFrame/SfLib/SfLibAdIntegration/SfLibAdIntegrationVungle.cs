@@ -11,7 +11,7 @@ public class SfLibAdIntegrationVungle : SfLibAdIntegration {
     }
     public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) 
     {
-        if (tp != SfAd.AdType.VIDEO) return false;
+        if (tp != SfAd.AdType.Interstitial) return false;
         return true; 
     }
 
@@ -33,7 +33,7 @@ public class SfLibAdIntegrationVungle : SfLibAdIntegration {
 
         SfLibAdIntegrationVunglePrompt._hasBeenRewarded = false;
         
-        if (rw == SfAd.Rewards.NONE)
+        if (rw == SfAd.Rewards.Off)
         {
             _rewarded = false;
             VungleAndroid.displayAdvert();
@@ -47,7 +47,7 @@ public class SfLibAdIntegrationVungle : SfLibAdIntegration {
             string conTt = SfVungleConfig._confirmVCTitle, conClsTt = SfVungleConfig._confirmVCDescription;
             int amount = SfVungleConfig._vcReward;
     
-            if (customRw == SfAd.CustomRewards.VC)
+            if (customRw == SfAd.CustomRewards.Off)
             {
 
                 _rewardVC = amount;

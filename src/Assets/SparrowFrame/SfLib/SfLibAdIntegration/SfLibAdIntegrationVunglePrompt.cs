@@ -34,7 +34,7 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
 
     public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) 
     {
-        if (tp != SfAd.AdType.VIDEO) return false;
+        if (tp != SfAd.AdType.Interstitial) return false;
         return true; 
     }
 
@@ -56,7 +56,7 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
 
         _hasBeenRewarded = false;
         
-        if (rw == SfAd.Rewards.NONE)
+        if (rw == SfAd.Rewards.Off)
         {
             _rewarded = false;
             VungleAndroid.displayAdvert();
@@ -70,7 +70,7 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
             string conTt = SfVungleConfig._confirmVCTitle, conClsTt = SfVungleConfig._confirmVCDescription;
             int amount = SfVungleConfig._vcReward;
 
-            if (customRw == SfAd.CustomRewards.VC)
+            if (customRw == SfAd.CustomRewards.Off)
             {
                 if (sfGame != null)
                 {

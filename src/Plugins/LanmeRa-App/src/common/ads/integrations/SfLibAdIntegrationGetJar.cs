@@ -8,7 +8,7 @@ public class SfLibAdIntegrationGetJar : SfLibAdIntegration {
     }
 
     public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
-        if (rw == SfAd.Rewards.NotAvailable) {
+        if (rw == SfAd.Rewards.Off) {
             return false;
         }
         if (customRw == SfAd.CustomRewards.Required) {

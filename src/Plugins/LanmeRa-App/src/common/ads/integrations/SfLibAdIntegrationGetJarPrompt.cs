@@ -13,7 +13,7 @@ public class SfLibAdIntegrationGetJarPrompt : SfLibAdIntegration {
         if (tp != SfAd.AdType.Interstitial) {
             return false;
         }
-        if (rw == SfAd.Rewards.NotAvailable) {
+        if (rw == SfAd.Rewards.Off) {
             return false;
         }
         if (customRw == SfAd.CustomRewards.Required) {

@@ -34,7 +34,7 @@ public class SfUnibillConfig : MonoBehaviour{
         writer.WriteEndElement();
 
         writer.WriteStartElement("androidBillingPlatform");
-        if (_sparrow.androidStore == SfSparrow.enSfAndroidStore.GOOGLE){
+        if (_sparrow.androidStore == Sparrow.AndroidStore.GooglePlay){
             writer.WriteString("GooglePlay");
         } else {
             writer.WriteString("AmazonAppstore");

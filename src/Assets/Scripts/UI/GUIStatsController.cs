@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// The in-game HUD: the run's coins and the player's HP from GameManager.
+/// </summary>
+public class GUIStatsController : SingletonBehaviour<GUIStatsController>
+{
+	public TextMesh coinsText;
+	public TextMesh hpText;
+
+	void Start()
+	{
+		UpdateCoins();
+		UpdateHp();
+	}
+
+	public void UpdateCoins()
+	{
+		coinsText.text = DotString.Convert(GameManager.instance.coins);
+	}
+
+	public void UpdateHp()
+	{
+		hpText.text = Mathf.RoundToInt(Mathf.Clamp01(GameManager.instance.playerHP / Mathf.PI) * 100) + "%";
+	}
+}

@@ -1,0 +1,1 @@
+public enum CarStat { DURABILITY, STEARING, SPEED }

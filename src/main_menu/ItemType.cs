@@ -1,0 +1,1 @@
+public enum ItemType { SPOILER, BUMPER, NEON, CAR, CARPAINT, RIMS }
