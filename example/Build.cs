@@ -38,7 +38,6 @@ public static class Build
 		go.layer = UiLayer;
 		T button = go.AddComponent<T>();
 		go.GetComponent<BoxCollider>().size = new Vector3(1f, 0.6f, 0.2f);
-		go.AddComponent<TextMesh>().text = name;
 		return button;
 	}
 

@@ -174,6 +174,15 @@ public static class GameHost
 	{
 		Console.WriteLine("scene: " + Application.loadedLevelName);
 		Console.WriteLine("coins: " + Sparrow.GetInstance().VcGetAmount());
+		GameManager game = GameManager.instance;
+		if (game != null)
+		{
+			CarBehaviour car = game.playerCarBehaviour;
+			CoinTruckBehaviour truck = game.coinTruckBehaviour;
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "run: score {0}, coins {1}, speed {2:0.0}, hp {3:0.00}, lane {4}, nitro {5:0.00}, z {6:0.0}; truck {7} lane {8}, hp {9:0.00}, {10:0.0} ahead",
+				game.score, game.coins, game.speed, game.playerHP, car.currentTrack, car.nitro, car.transform.position.z,
+				MobManager.instance.truckNo, truck != null ? truck.currentTrack : -1, truck != null ? truck.hitPoints : 0, truck != null ? truck.transform.position.z - car.transform.position.z : 0));
+		}
 		foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
 			Console.WriteLine("  " + text.name + ": " + text.text);
 		List<FlurryAndroid.LoggedEvent> events = FlurryAndroid.events;

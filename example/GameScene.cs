@@ -49,6 +49,7 @@ public static class GameScene
 
 		MobManager mobs = Build.Child<MobManager>("MobManager", null);
 		mobs.ratios = new float[] { 0.6f, 0.5f, 0.7f, 0.8f };
+		mobs.coinTruckDistance = 6;
 		mobs.mobs = new MobManager.Mob[] { Mob("Taxi", 0.5f), Mob("Van", 0.3f), Mob("Bus", 0.2f) };
 
 		BigHelicopterBehaviour helicopter = Build.Child<BigHelicopterBehaviour>("Helicopter", null);

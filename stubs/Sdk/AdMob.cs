@@ -1,7 +1,9 @@
 // Stands in for the AdMob Android plugin: a plain stand-in, no ad network is reached.
-// It keeps what the game gives it; a requested interstitial becomes ready (or fails when the host set no fill) and raises its event.
+// It keeps what the game gives it; a requested interstitial becomes ready (or fails when the host set no fill) and raises
+// its event on the next frame, as the plugin answers from its native side through its manager object.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class AdMob {
 	// Set by the host
@@ -25,6 +27,12 @@ public class AdMob {
 
 	public static void requestInterstital(string unitId, string secondaryUnitId) {
 		requests.Add(unitId);
+		GameObject manager = new GameObject("AdMobManager");
+		UnityEngine.Object.DontDestroyOnLoad(manager);
+		manager.AddComponent<AdMobManager>().unitId = unitId;
+	}
+
+	internal static void Answer(string unitId) {
 		if (fill) {
 			readyInterstitial = unitId;
 			if (interstitialReceivedAdEvent != null) interstitialReceivedAdEvent();
@@ -41,5 +49,14 @@ public class AdMob {
 		if (readyInterstitial == null) return;
 		interstitialsShown.Add(readyInterstitial);
 		readyInterstitial = null;
+	}
+}
+
+public class AdMobManager : MonoBehaviour {
+	public string unitId;
+
+	void Update() {
+		AdMob.Answer(unitId);
+		Destroy(gameObject);
 	}
 }

@@ -109,6 +109,8 @@ public class SfLibAdPlacement {
             // Cycling
             int startHere = getFirstProviderBasedOnAllocation();
             createCycleListStartingAt(startHere);
+            // Providers over their quota are skipped; the placement is only stopped when none is left.
+            hadQuotaLimit = hadQuotaLimit && _adCycle.Count == 0;
         }
     }
 
