@@ -18,6 +18,7 @@ public static class BootScene
 		"offers=getjar;playhaven",
 		"social=fb-like;fuse-notify",
 		"morecoins=editor",
+		"resume=chartboost",
 	};
 
 	public static void Create()
@@ -40,6 +41,7 @@ public static class BootScene
 		city.nrOfLevels = 3;
 		city.nextGroupConfig = Build.Child<SfLevelGroupConfig>("highway", levels);
 		city.nextGroupConfig.nrOfLevels = 2;
+		city.nextGroupConfig.firstLevelIsUnlocked = false;
 
 		Transform purchases = Build.Obj("purchases", t).transform;
 		Purchase(purchases, "gp1", 1000, 0.99);
@@ -69,7 +71,7 @@ public static class BootScene
 		Build.Child<SfVungleConfig>("SfVungleConfig", t);
 		Build.Child<SfFlurryConfig>("SfFlurryConfig", t);
 		Build.Child<SfFacebookConfig>("SfFacebookConfig", t).fabebookPageUrl = "http://www.facebook.com/hotpursuit.example";
-		Build.Child<FbLikeConfig>("FbLikeConfig", t);
+		Build.Child<FbLikeConfig>("FbLikeConfig", t).facebookUrl = "http://www.facebook.com/hotpursuit.example";
 
 		GameObject listener = Build.Obj("SparrowListner", t);
 		SfAd moreCoins = listener.AddComponent<SfAd>();
@@ -77,6 +79,9 @@ public static class BootScene
 		moreCoins.placement = "morecoins";
 		moreCoins.rewards = SfAd.Rewards.Optional;
 		listener.AddComponent<SparrowListner>().adMoreCoins = moreCoins;
+		SfAd resume = Build.Child<SfAd>("ResumeAd", t);
+		resume.adShowMode = SfAd.AdShowMode.AppResume;
+		resume.placement = "resume";
 
 		Transform competition = Build.Obj("competition", t).transform;
 		Build.Child<SfLeaderboardConfig>("best-run", competition).title = "Best run";

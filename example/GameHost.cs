@@ -128,6 +128,8 @@ public static class GameHost
 			target.SendMessage(method, text);
 		else
 			target.SendMessage(method);
+		if (target != null && method == "Connected")
+			EngineHost.JavaAnswers["isConnected"] = true; // the native GetJar client is connected once it called back
 		EngineHost.Step();
 	}
 
@@ -145,9 +147,17 @@ public static class GameHost
 			object[] values = method.GetParameters().Select((p, i) => Convert(p.ParameterType, args[i])).ToArray();
 			if (values.Contains(DBNull.Value))
 				continue;
-			object result = method.Invoke(target, values);
-			if (method.ReturnType != typeof(void))
-				Console.WriteLine(name + ": " + result);
+			try
+			{
+				object result = method.Invoke(target, values);
+				if (method.ReturnType != typeof(void))
+					Console.WriteLine(name + ": " + result);
+			}
+			catch (TargetInvocationException e)
+			{
+				// as Unity logs a script's exception and goes on
+				Debug.LogError(e.InnerException);
+			}
 			EngineHost.Step();
 			return;
 		}
@@ -182,6 +192,11 @@ public static class GameHost
 			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "run: score {0}, coins {1}, speed {2:0.0}, hp {3:0.00}, lane {4}, nitro {5:0.00}, z {6:0.0}; truck {7} lane {8}, hp {9:0.00}, {10:0.0} ahead",
 				game.score, game.coins, game.speed, game.playerHP, car.currentTrack, car.nitro, car.transform.position.z,
 				MobManager.instance.truckNo, truck != null ? truck.currentTrack : -1, truck != null ? truck.hitPoints : 0, truck != null ? truck.transform.position.z - car.transform.position.z : 0));
+			float z = car.transform.position.z;
+			List(UnityEngine.Object.FindObjectsOfType(typeof(Rigidbody)).Cast<Rigidbody>()
+				.Where(b => (b.tag == "Obstacle" || b.tag == "Chest") && b.position.z > z - 1 && b.position.z < z + 20).OrderBy(b => b.position.z)
+				.Select(b => string.Format(CultureInfo.InvariantCulture, "{0} lane {1} {2:+0.0;-0.0}", b.name.Replace("(Clone)", ""),
+					Mathf.RoundToInt((b.position.x - StraightEndlessGenerator.TrackX(0)) / StraightEndlessGenerator.trackWidth), b.position.z - z)), "near");
 		}
 		foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
 			Console.WriteLine("  " + text.name + ": " + text.text);
@@ -195,6 +210,7 @@ public static class GameHost
 		List(VungleAndroid.shown.Select(s => (s.incentivized ? "rewarded " : "") + s.watched + "/" + s.length + "s"), "vungle shown");
 		List(PlayHavenManager.contentRequests, "playhaven shown");
 		Console.WriteLine("fuse shown: ads " + FuseAPI.adsShown + ", more games " + FuseAPI.moreGamesShown + ", notifications " + FuseAPI.notificationsShown + "; chartboost more apps " + ChartboostAndroid.moreAppsShown);
+		List(EngineHost.JavaCalls.Where(c => c.Method != "isConnected").Select(c => c.ToString()), "native calls");
 		List(Unibiller.purchasesStarted, "purchases started");
 		List(Unibiller.purchaseCounts.Select(p => p.Key + " x" + p.Value), "purchases completed");
 		if (EtceteraAndroid.openAlert != null)

@@ -10,6 +10,9 @@ public static class GameScene
 
 	public static void Create()
 	{
+		// both randoms seeded: the same commands replay the same run, whatever came before it
+		GnatMisc.random = new System.Random(1);
+		Random.seed = 1;
 		GameObject camera = Build.Obj("Main Camera", null);
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
@@ -49,12 +52,15 @@ public static class GameScene
 
 		MobManager mobs = Build.Child<MobManager>("MobManager", null);
 		mobs.ratios = new float[] { 0.6f, 0.5f, 0.7f, 0.8f };
-		mobs.coinTruckDistance = 6;
+		// the car keeps 2.2 behind the truck: one boost brings it alongside; a lane change (and traffic) every 3 s
+		mobs.coinTruckDistance = 2.2f;
+		mobs.interval = 3;
 		mobs.mobs = new MobManager.Mob[] { Mob("Taxi", 0.5f), Mob("Van", 0.3f), Mob("Bus", 0.2f) };
 
 		BigHelicopterBehaviour helicopter = Build.Child<BigHelicopterBehaviour>("Helicopter", null);
 		helicopter.rotor = Build.Obj("Rotor", helicopter.transform, 0, 0.5f, 0).transform;
-		helicopter.bombAttachmentPoint = Build.Obj("BombPoint", helicopter.transform, 0, -0.5f, 0).transform;
+		// the bomb hangs at the cars' height: the stand-in has no gravity to drop it onto the road
+		helicopter.bombAttachmentPoint = Build.Obj("BombPoint", helicopter.transform, 0, 0.3f - helicopter.height, 0).transform;
 		helicopter.bombPrefab = Body(Build.Prefab("Bomb"), new Vector3(0.4f, 0.4f, 0.4f), "Obstacle", true);
 
 		Kurvature skyline = Build.Child<Kurvature>("Skyline", null, 0, 0, -4600);
@@ -106,6 +112,8 @@ public static class GameScene
 	public static GameObject Chest(ChestBehaviour.ChestType type)
 	{
 		GameObject chest = Body(Build.Prefab("Chest" + type), new Vector3(0.4f, 0.4f, 0.4f), "Chest", false);
+		// no gravity nor road in the stand-in to hold a chest: it keeps to its lane and height
+		chest.rigidbody.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotation;
 		ChestBehaviour behaviour = chest.AddComponent<ChestBehaviour>();
 		behaviour.type = type;
 		behaviour.thingsToHideUponCollecting = new Transform[] { Build.Obj("Lid", chest.transform).transform };
@@ -119,7 +127,8 @@ public static class GameScene
 		truck.rigidbody.constraints = RigidbodyConstraints.FreezeRotation;
 		Transform t = truck.transform;
 		CoinTruckBehaviour behaviour = truck.AddComponent<CoinTruckBehaviour>();
-		behaviour.throwPoint = Build.Obj("ThrowPoint", t, 0, 0.5f, -1.6f).transform;
+		// behind the rear: a chest's forward kick lands it just behind the truck, where the chasing car can reach it
+		behaviour.throwPoint = Build.Obj("ThrowPoint", t, 0, 0.5f, -2.7f).transform;
 		behaviour.throwables = new CoinTruckBehaviour.Throwable[]
 		{
 			Throwable(Chest(ChestBehaviour.ChestType.gold), 0.4f),
@@ -127,7 +136,7 @@ public static class GameScene
 			Throwable(Chest(ChestBehaviour.ChestType.hp), 0.15f),
 			Throwable(Body(Build.Prefab("Barrel"), new Vector3(0.4f, 0.6f, 0.4f), "Obstacle", false), 0.25f),
 		};
-		Build.Box("sides", t, Vector3.zero, new Vector3(0.9f, 0.8f, 2f)).collider.isTrigger = true;
+		Build.Box("sides", t, Vector3.zero, new Vector3(0.9f, 0.8f, 2.2f)).collider.isTrigger = true;
 		Build.Box("rear", t, new Vector3(0, 0, -1.25f), new Vector3(0.6f, 0.8f, 0.3f)).collider.isTrigger = true;
 		behaviour.leftWheel = Wheel("WheelL", t, -0.35f);
 		behaviour.rightWheel = Wheel("WheelR", t, 0.35f);

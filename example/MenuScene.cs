@@ -104,7 +104,6 @@ public static class MenuScene
 		panel = Panel("SummaryPanel", summary, 3);
 		Build.Button<STARTGAME>("PlayAgain", panel, 2.5f, -2.6f);
 		Build.Button<ChangeCameraMenu>("SummaryBack", panel, -2.5f, -2.6f).menu = main;
-		Build.Obj("RateDialog", panel).AddComponent<SfDialog>();
 		SetSummaryScreen scores = Build.Child<SetSummaryScreen>("Scores", panel);
 		scores.a1 = Build.Text("Hi1", scores.transform, -3, 1.5f, "");
 		scores.a2 = Build.Text("Hi2", scores.transform, -3, 0.9f, "");

@@ -26,13 +26,11 @@ public class SfAdMobConfig : MonoBehaviour {
 
 		bool doAutoCache = (SfLibUserData.GetConfig("sf-admob-autocache", string.Empty).Length > 0) ;
 
-		if (!switchedOn) {
-			// If switched off by script attribute then destroy GameObject then staying around.
-			if (gameId.Length == 0 || interstitialId.Length == 0) {
-				// Game Id or Ad Unit Key not provided. stay dead.
-				Destroy (gameObject);
-				return;
-			}
+		// If switched off by script attribute then destroy GameObject then staying around.
+		if (!switchedOn || gameId.Length == 0 || interstitialId.Length == 0) {
+			// Game Id or Ad Unit Key not provided. stay dead.
+			Destroy (gameObject);
+			return;
 		}
 
 		if (doAutoCache) {

@@ -837,6 +837,17 @@ public class SfAd : MonoBehaviour
             ShowAd ();
         }
     }
+
+    /// <summary>
+    /// Shows the ad on the resume from the application pause, unless the pause came from an ad just shown.
+    /// </summary>
+    void OnApplicationPause (bool pause)
+    {
+        if (!pause && adShowMode == AdShowMode.AppResume && sf != null && !sf._adBlocker.IsBlocked())
+        {
+            ShowAd ();
+        }
+    }
     #region private callback
     
     // provider has cached the ad

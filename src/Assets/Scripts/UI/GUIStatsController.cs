@@ -8,7 +8,8 @@ public class GUIStatsController : SingletonBehaviour<GUIStatsController>
 	public TextMesh coinsText;
 	public TextMesh hpText;
 
-	void Start()
+	// each frame: hits (CarBehaviour.Damage) and the truck's payout change them without a call here
+	void Update()
 	{
 		UpdateCoins();
 		UpdateHp();

@@ -7,7 +7,22 @@ public class SfLibAdIntegrationVungle : SfLibAdIntegration {
     private string _rewardVGItem;
 
 	public SfLibAdIntegrationVungle() {
-        
+        VungleAndroidManager.onVungleViewEvent += VideoWatched;
+    }
+
+    // Pays the reward of a rewarded video watched to the end (once, shared with the prompt).
+    private void VideoWatched(double watched, double length)
+    {
+        Sparrow sp = Sparrow.GetInstance();
+        if (_rewarded  &&  watched == length  &&  sp != null  &&  !SfLibAdIntegrationVunglePrompt._hasBeenRewarded)
+        {
+            SfLibAdIntegrationVunglePrompt._hasBeenRewarded = true;
+            if (_rewardVGItem != null  &&  _rewardVGItem.Length > 0)
+                sp.VgReward(_rewardVGItem, _rewardVG, "ad/vungle");
+            else
+                sp.VcReward(_rewardVC, "ad/vungle");
+        }
+        _rewarded = false;
     }
     public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) 
     {

@@ -22,6 +22,8 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
         {
             Reward();
         }
+        // The confirmed video has ended: a later video of another placement earns nothing.
+        _rewarded = false;
     }
 
     private void vungleMoviePlayedEvent(System.Collections.Generic.Dictionary<string,object> data)
