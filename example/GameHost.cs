@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class GameHost
 {
-	static int shownEvents;
+	static int shownEvents, shownCalls;
 
 	public static void Start()
 	{
@@ -37,7 +37,8 @@ public static class GameHost
 	/// </summary>
 	public static void Execute(string line)
 	{
-		string rest = line.Trim();
+		string rest = line.Contains(" #") ? line.Substring(0, line.IndexOf(" #")) : line;
+		rest = rest.Trim();
 		string command = Next(ref rest);
 		switch (command)
 		{
@@ -209,8 +210,10 @@ public static class GameHost
 		List(ChartboostAndroid.interstitialsShown, "chartboost shown");
 		List(VungleAndroid.shown.Select(s => (s.incentivized ? "rewarded " : "") + s.watched + "/" + s.length + "s"), "vungle shown");
 		List(PlayHavenManager.contentRequests, "playhaven shown");
-		Console.WriteLine("fuse shown: ads " + FuseAPI.adsShown + ", more games " + FuseAPI.moreGamesShown + ", notifications " + FuseAPI.notificationsShown + "; chartboost more apps " + ChartboostAndroid.moreAppsShown);
-		List(EngineHost.JavaCalls.Where(c => c.Method != "isConnected").Select(c => c.ToString()), "native calls");
+		if (FuseAPI.adsShown + FuseAPI.moreGamesShown + FuseAPI.notificationsShown + ChartboostAndroid.moreAppsShown > 0)
+			Console.WriteLine("fuse shown: ads " + FuseAPI.adsShown + ", more games " + FuseAPI.moreGamesShown + ", notifications " + FuseAPI.notificationsShown + "; chartboost more apps " + ChartboostAndroid.moreAppsShown);
+		List(EngineHost.JavaCalls.Skip(shownCalls).Where(c => c.Method != "isConnected").Select(c => c.ToString()), "native calls");
+		shownCalls = EngineHost.JavaCalls.Count;
 		List(Unibiller.purchasesStarted, "purchases started");
 		List(Unibiller.purchaseCounts.Select(p => p.Key + " x" + p.Value), "purchases completed");
 		if (EtceteraAndroid.openAlert != null)

@@ -33,7 +33,8 @@ public class Unibiller {
 	public static event Action<PurchasableItem> onPurchaseCancelled = null;
 	public static event Action<PurchasableItem> onPurchaseComplete = null;
 	public static event Action<PurchasableItem> onPurchaseFailed = null;
-	public static event Action<PurchasableItem> onPurchaseRefunded = null;
+	// No store refunds here: nothing is kept for it.
+	public static event Action<PurchasableItem> onPurchaseRefunded { add { } remove { } }
 	public static event Action<bool> onTransactionsRestored = null;
 
 	public static void Initialise() {
