@@ -36,7 +36,7 @@ public class GameTests
 	{
 		CoinTruckBehaviour truck = GameManager.instance.coinTruckBehaviour;
 		CarBehaviour car = GameManager.instance.playerCarBehaviour;
-		for (float hp = truck.hitPoints; hp == truck.hitPoints; )
+		for (float hp = truck.hitPoints, tries = 0; hp == truck.hitPoints && tries < 10; tries++)
 		{
 			int lane = truck.currentTrack == 3 ? 2 : truck.currentTrack + 1;
 			car.currentTrack = lane;
