@@ -68,9 +68,7 @@ public class FuseAPI {
 	}
 
 	public static void RegisterEvent(string name) {
-		RegisteredEvent e = new RegisteredEvent();
-		e.name = name;
-		events.Add(e);
+		RegisterEvent(name, null, null, null, 0);
 	}
 
 	public static void RegisterEvent(string name, string paramName, string paramValue, string variableName, double variableValue) {
