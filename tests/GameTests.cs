@@ -215,14 +215,16 @@ public class GameTests
 	public void Summary_ShowsTheTopThreeAndTheLastRunWithThousandsDots()
 	{
 		World.Boot();
-		PlayerPreferences.SetHiScores(new[] { 1234567, 5000, 0 });
+		PlayerPreferences.SetHiScores(new[] { 1234567, 1000, 0 });
 		World.Play("tap Play", "wait 3");
 		GameManager.instance.score = 1500;
 		CrashHeadOn();
 		World.Play("wait 0.5");
+		int last = PlayerPreferences.lastScore;
+		Assert.Equal(new[] { 1234567, last, 1000 }, PlayerPreferences.GetHiScores());
 		Assert.Equal("1.   1.234.567", Text("Hi1"));
-		Assert.Equal("2.  5.000", Text("Hi2"));
-		Assert.Equal("3.  " + DotString.Convert(PlayerPreferences.lastScore), Text("Hi3"));
+		Assert.Equal("2.  " + DotString.Convert(last), Text("Hi2"));
+		Assert.Equal("3.  1.000", Text("Hi3"));
 		Assert.Equal(PlayerPreferences.lastScore.ToString(), Text("LastScore").Replace(".", ""));
 		World.Play("tap SummaryBack", "wait 2");
 		Assert.Equal("1234567", Text("HiScore"));
@@ -304,20 +306,7 @@ public class GameTests
 		Assert.True(EngineHost.QuitRequested);
 	}
 
-	[Fact]
-	public void HiScores_ANewScoreTakesItsPlaceAndPushesTheThirdOut()
-	{
-		World.Boot();
-		PlayerPreferences.SetHiScores(new[] { 500, 300, 100 });
-		World.Play("tap Play", "wait 3");
-		GameManager.instance.score = 400;
-		CrashHeadOn();
-		int last = PlayerPreferences.lastScore;
-		Assert.InRange(last, 400, 499);
-		Assert.Equal(new[] { 500, last, 300 }, PlayerPreferences.GetHiScores());
-	}
-
-	[Fact]
+[Fact]
 	public void Bumper_ResistsHitsAndRamsTheTruckHarder()
 	{
 		GameManager game = Run("sparrow VcAddAmount 300", "tap GarageButton", "wait 2", "tap BumperPrev", "tap BuyPanel", "tap GarageBack", "wait 2");
