@@ -3,6 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Starts the game as the Unity host would and reads the player's commands, one a line.
+/// When the game quits or the input ends, the scripts get OnApplicationQuit and the PlayerPrefs are written.
 /// </summary>
 public static class Program
 {
@@ -17,5 +18,6 @@ public static class Program
 		}
 		if (EngineHost.QuitRequested)
 			Console.WriteLine("The game quit.");
+		EngineHost.ApplicationQuit();
 	}
 }

@@ -68,6 +68,25 @@ public class SparrowTests
 	}
 
 	[Fact]
+	public void Boot_ASecondStartGoesOnWithTheGameSavedWhenTheFirstQuit()
+	{
+		World.Reset();
+		Console.SetIn(new StringReader("tap GarageButton\nwait 2\ntap RimsNext\ntap BuyPanel\nkey escape\nwait 2\nkey escape\n"));
+		Program.Main();
+		string user = PlayerPrefs.GetString("sf.uid");
+		Assert.True(EngineHost.QuitRequested);
+		Assert.False(FlurryAndroid.sessionOpen);
+
+		Sparrow sparrow = World.Boot(keepSaves: true);
+		Assert.Equal(300, sparrow.VcGetAmount());
+		Assert.True(PlayerPreferences.IsAddonUnlocked("rim", 0, 1));
+		Assert.Equal(1, PlayerPreferences.rims[0]);
+		Assert.Equal(user, PlayerPrefs.GetString("sf.uid"));
+		Assert.Contains("sf-start", Tracked(0));
+		Assert.DoesNotContain("sf-first-start", Tracked(0));
+	}
+
+	[Fact]
 	public void Boot_OfflineReleaseRunUsesTheSavedSettingsAndDropsIntegrationsWithoutKeys()
 	{
 		string saved = "<settings><sparrow><config><prop name=\"sf-flurry-appid\" value=\"saved-flurry\"/><prop name=\"sf-vungle-appid\" value=\"saved-vungle\"/><prop name=\"sf-vc-start-amount\" value=\"750\"/></config></sparrow></settings>";

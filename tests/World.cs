@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -10,19 +11,29 @@ using Xunit;
 /// <summary>
 /// A fresh game process for each test: the engine is reset and every static of the game,
 /// the SDK stand-ins and the host goes back to its initial value; then the example boots.
+/// Each test saves into an empty folder of its own; keepSaves starts again on the last one.
 /// </summary>
 public static class World
 {
-	public static Sparrow Boot()
+	static string saves;
+
+	public static Sparrow Boot(bool keepSaves = false)
 	{
-		Reset();
+		Reset(keepSaves);
 		GameHost.Start();
 		return Sparrow.GetInstance();
 	}
 
-	public static void Reset()
+	public static void Reset(bool keepSaves = false)
 	{
 		EngineHost.Reset();
+		if (!keepSaves)
+		{
+			if (saves != null)
+				Directory.Delete(saves, true);
+			saves = Directory.CreateTempSubdirectory("hot-pursuit-test-").FullName;
+		}
+		EngineHost.PersistentDataPath = saves;
 		Type[] types = typeof(Sparrow).Assembly.GetTypes()
 			.Concat(typeof(FuseAPI).Assembly.GetTypes().Where(t => t.Namespace != "UnityEngine"))
 			.Concat(typeof(GameHost).Assembly.GetTypes())

@@ -20,11 +20,13 @@ public class FlurryAndroid {
 		FlurryAndroid.appId = appId;
 		sessionOpen = true;
 		sessionsStarted++;
+		UnityEngine.Debug.Log("Flurry: session started");
 	}
 
 	public static void onEndSession() {
 		sessionOpen = false;
 		sessionsEnded++;
+		UnityEngine.Debug.Log("Flurry: session ended");
 	}
 
 	public static void logEvent(string name, Dictionary<string, string> parameters) {

@@ -114,8 +114,8 @@ namespace UnityEngine
 
 		/// <summary>Sends OnApplicationPause(paused) to the scripts of active objects.</summary>
 		public static void ApplicationPause(bool paused) { Engine.HostCall(() => Engine.SendAll(m => m.Pause, paused)); }
-		/// <summary>Sends OnApplicationQuit to the scripts of active objects (nothing is destroyed).</summary>
-		public static void ApplicationQuit() { Engine.HostCall(() => Engine.SendAll(m => m.Quit, null)); }
+		/// <summary>Sends OnApplicationQuit to the scripts of active objects (nothing is destroyed), then writes the PlayerPrefs.</summary>
+		public static void ApplicationQuit() { Engine.HostCall(() => Engine.SendAll(m => m.Quit, null)); PlayerPrefs.Save(); }
 
 		public static bool QuitRequested { get { return Engine.quitRequested; } }
 		public static IList<string> OpenedUrls { get { return Engine.urls; } }
@@ -162,6 +162,7 @@ namespace UnityEngine
 		internal static iPhoneNetworkReachability reachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
 		internal static int screenWidth = 800, screenHeight = 480, sleepTimeout = -2;
 		internal static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+		internal static bool prefsLoaded;
 		internal static Touch[] touches = new Touch[0], pendingTouches;
 		internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> pendingDown = new HashSet<KeyCode>(), pendingUp = new HashSet<KeyCode>();
@@ -867,12 +868,11 @@ namespace UnityEngine
 			quitRequested = false; urls.Clear(); errors.Clear(); guiBoxes.Clear(); guiButtons.Clear(); guiClicks.Clear();
 			platform = RuntimePlatform.Android; reachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
 			screenWidth = 800; screenHeight = 480; sleepTimeout = -2;
-			prefs.Clear(); touches = new Touch[0]; pendingTouches = null;
+			prefs.Clear(); prefsLoaded = false; dataPath = null; touches = new Touch[0]; pendingTouches = null;
 			keysHeld.Clear(); keysDown.Clear(); keysUp.Clear(); pendingDown.Clear(); pendingUp.Clear();
 			javaCalls.Clear(); javaAnswers.Clear();
 			Physics.ResetState();
 			Random.Reset();
-			Application.ResetDataPath();
 		}
 	}
 }

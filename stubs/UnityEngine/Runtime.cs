@@ -1,8 +1,11 @@
 // Plain stand-in for Unity's engine (UnityEngine), written for this game's scripts; it is not Unity's code.
 // Time, Application, Screen, PlayerPrefs, Resources/TextAsset, WWW, Debug, iPhoneSettings, AndroidJavaObject.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -44,7 +47,8 @@ namespace UnityEngine
 			Debug.Log("OpenURL: " + url);
 		}
 
-		static string DefaultDataPath { get { return Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId); } }
+		// One folder for the game, the same at every start, unless the host set another.
+		static string DefaultDataPath { get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin"); } }
 
 		public static string persistentDataPath
 		{
@@ -55,13 +59,6 @@ namespace UnityEngine
 				return path;
 			}
 		}
-
-		// Only the stand-in's own default folder is emptied.
-		internal static void ResetDataPath()
-		{
-			Engine.dataPath = null;
-			if (Directory.Exists(DefaultDataPath)) Directory.Delete(DefaultDataPath, true);
-		}
 	}
 
 	public static class Screen
@@ -71,22 +68,46 @@ namespace UnityEngine
 		public static int sleepTimeout { get { return Engine.sleepTimeout; } set { Engine.sleepTimeout = value; } }
 	}
 
-	// Kept in memory for the process (EngineHost.Reset clears it).
+	// Kept in the file PlayerPrefs.json in persistentDataPath: read on first use, written by Save()
+	// and when the application quits (EngineHost.ApplicationQuit).
 	public static class PlayerPrefs
 	{
+		static Dictionary<string, object> prefs { get { if (!Engine.prefsLoaded) Load(); return Engine.prefs; } }
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
 		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { object v; return Engine.prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
+		public static int GetInt(string key, int defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return Engine.prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
+		public static float GetFloat(string key, float defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { object v; return Engine.prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-		public static void SetInt(string key, int value) { Engine.prefs[key] = value; }
-		public static void SetFloat(string key, float value) { Engine.prefs[key] = value; }
-		public static void SetString(string key, string value) { Engine.prefs[key] = value ?? ""; }
-		public static bool HasKey(string key) { return Engine.prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { Engine.prefs.Remove(key); }
-		public static void DeleteAll() { Engine.prefs.Clear(); }
-		public static void Save() { }
+		public static string GetString(string key, string defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
+		public static void SetInt(string key, int value) { prefs[key] = value; }
+		public static void SetFloat(string key, float value) { prefs[key] = value; }
+		public static void SetString(string key, string value) { prefs[key] = value ?? ""; }
+		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
+		public static void DeleteKey(string key) { prefs.Remove(key); }
+		public static void DeleteAll() { prefs.Clear(); }
+
+		// Each key: [type, value] with the value in invariant text.
+		public static void Save()
+		{
+			Dictionary<string, string[]> saved = new Dictionary<string, string[]>();
+			foreach (KeyValuePair<string, object> pair in prefs)
+				saved[pair.Key] = new[] { pair.Value.GetType().Name, Convert.ToString(pair.Value, CultureInfo.InvariantCulture) };
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(saved));
+		}
+
+		static void Load()
+		{
+			Engine.prefsLoaded = true;
+			if (!File.Exists(FilePath)) return;
+			foreach (KeyValuePair<string, string[]> pair in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)))
+			{
+				string value = pair.Value[1];
+				Engine.prefs[pair.Key] = pair.Value[0] == "Int32" ? int.Parse(value, CultureInfo.InvariantCulture)
+					: pair.Value[0] == "Single" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+			}
+		}
 	}
 
 	public class TextAsset : Object
