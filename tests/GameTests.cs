@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -228,6 +229,8 @@ public class GameTests
 		Assert.Equal(PlayerPreferences.lastScore.ToString(), Text("LastScore").Replace(".", ""));
 		World.Play("tap SummaryBack", "wait 2");
 		Assert.Equal("1234567", Text("HiScore"));
+		foreach (string menuEvent in new[] { "Show", "Hide" })
+			Assert.All(((System.Delegate)typeof(EventDispatcherMainMenu).GetField(menuEvent, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).GetInvocationList(), l => Assert.True((Object)l.Target));
 		Assert.NotNull(GameObject.Find("NoAds"));
 		Unibiller.CompletePurchaseForTest("gp1");
 		World.Play("wait 0.1");
@@ -280,6 +283,12 @@ public class GameTests
 		Assert.Equal(0, PlayerPreferences.spoilers[0]);
 		World.Play("tap SpoilerNext");
 		Assert.Equal("I have this spoiler", Text("Have"));
+		ItemSelector back = Build.Button<ItemSelector>("SpoilerBack", GameObject.Find("GaragePanel").transform, 0, 1.2f);
+		back.type = ItemType.SPOILER;
+		back.buyPanel = GameObject.Find("BuyPanel").GetComponent<BuPanel>();
+		back.next = false;
+		World.Play("tap SpoilerBack", "tap SpoilerBack");
+		Assert.Equal(1, CarInMainMenu.instance.carAddonsForCurrentCar.currentSpoiler);
 		World.Play("tap CarPrev");
 		Assert.Equal(2, CarInMainMenu.instance.currenCar);
 		Assert.Equal("4.000", Text("Price"));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -201,6 +202,18 @@ public class SparrowTests
 		Assert.Equal(1500, sparrow.VcGetAmount());
 	}
 
+	[Fact]
+	public void Purchase_AStoreReadyWithErrorsTakesPurchases()
+	{
+		Sparrow sparrow = World.Boot();
+		SfBillerIntegrationUnibill unibill = (SfBillerIntegrationUnibill)typeof(SfLibBillerManager).GetField("_integration", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+		unibill.OnBillerReadyEvent(UnibillState.SUCCESS_WITH_ERRORS);
+		Assert.True(sparrow.IsBillerReady());
+		World.Play("tap ShopButton", "wait 2", "tap Pack2");
+		Assert.Equal(new[] { "gp2" }, Unibiller.purchasesStarted);
+	}
+
 	// ---- Job 4: ads ----
 
 	[Fact]
@@ -293,6 +306,30 @@ public class SparrowTests
 
 		World.Play("sparrow EnableAdPlacement video true", "message AdVideo OnClick", "wait 1");
 		Assert.Single(VungleAndroid.shown);
+	}
+
+	[Fact]
+	public void Ads_RequestsWhileCachingWaitForTheCacheAndTheAdShowsOnce()
+	{
+		World.Boot();
+		SfAd early = AdOnClick("AdEarly", "early=admob;chartboost");
+		early.cacheOnStart = true;
+		EngineHost.Step();
+		GameObject network = GameObject.Find("AdMobManager");
+		network.SetActive(false); // AdMob is slow to answer
+
+		World.Play("message AdEarly OnClick", "wait 1");
+		Assert.Empty(ChartboostAndroid.interstitialsShown);
+		network.SetActive(true);
+		World.Play("wait 1");
+		Assert.Single(AdMob.interstitialsShown);
+
+		SfAd start = AdOnClick("AdStart", "start=admob");
+		start.adShowMode = SfAd.AdShowMode.Start;
+		EngineHost.Step();
+		start.CacheAd();
+		World.Play("wait 2");
+		Assert.Equal(2, AdMob.interstitialsShown.Count);
 	}
 
 	[Fact]

@@ -9,13 +9,15 @@ public class ItemSelector : MenuButton {
 	
 	public bool next;
 	
+	bool startNext;
+	
 	public static void ResetPrice()
 	{
 		price = 0;	
 	}
 	// Use this for initialization
 	void Start () {
-	
+		startNext = next;
 	}
 	
 	// Update is called once per frame
@@ -70,7 +72,7 @@ public class ItemSelector : MenuButton {
 				break;
 		}
 		CarInMainMenu.instance.carAddonsForCurrentCar.ResetAddonsForNewSelector(type);
-		next = true;
+		next = startNext;
 		
 		EventDispatcherMainMenu.OnUpdate(MainMenuManager.instance.currentId);
 	}

@@ -87,7 +87,7 @@ using System;
         // Dispatches the BillerReady message,  Subclasses should override but make sure to call the super method at the end
         protected virtual void OnBillerReady(enSfBillerState state)
         {
-            _state = state == enSfBillerState.SUCCESS ? enIntegrationState.INITIALIZED : enIntegrationState.UNINITIALIZED;
+            _state = state != enSfBillerState.CRITICAL_ERROR ? enIntegrationState.INITIALIZED : enIntegrationState.UNINITIALIZED;
             if (onBillerReady != null)
             {
                 onBillerReady(state);

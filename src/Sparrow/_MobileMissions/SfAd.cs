@@ -514,7 +514,11 @@ public class SfAd : MonoBehaviour
         // special handling is required if the ad was already cached (due to tying to show while
         // caching)
         case enSTATES.STATE_CACHING:
-            if(_showAd || (_cached && _showAfterCache))
+            // a show request waits for the cache, a cache request is served by this one
+            _showAfterCache = _showAfterCache || _showAd;
+            _showAd = false;
+            _cacheAd = false;
+            if(_cached && _showAfterCache)
             {
                 // if cache was done and also we have pending show requests, show it now
                 _cached = false;

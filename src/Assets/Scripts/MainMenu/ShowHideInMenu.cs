@@ -10,6 +10,12 @@ public class ShowHideInMenu : MonoBehaviour
 		EventDispatcherMainMenu.Hide += Hide;
 	}
 	
+	private void OnDestroy()
+	{
+		EventDispatcherMainMenu.Show -= Show;
+		EventDispatcherMainMenu.Hide -= Hide;
+	}
+	
 	void Show( int _id)
 	{
 		if(id == _id)

@@ -23,6 +23,12 @@ public class TextSwap : MonoBehaviour
 		EventDispatcherMainMenu.Hide += Hide;
 	}
 	
+	private void OnDestroy()
+	{
+		EventDispatcherMainMenu.Show -= Show;
+		EventDispatcherMainMenu.Hide -= Hide;
+	}
+	
 	private void GetIdFromCamera()
 	{
 		if(transform.parent && transform.parent.GetComponent<CameraMenuParametrs>())

@@ -275,7 +275,7 @@ public class SfLibBillerManager
 
     public static void OnBillerReady(SfLibBillerIntegration.enSfBillerState state)
     {
-        if (state == SfLibBillerIntegration.enSfBillerState.SUCCESS)
+        if (state != SfLibBillerIntegration.enSfBillerState.CRITICAL_ERROR)
         {
             _state = enState.BILLER_INITIALIZED;
         }
@@ -284,7 +284,7 @@ public class SfLibBillerManager
             _state = enState.BILLER_UNINITIALIZED;
         }
 
-        if (onBillerReady != null) { onBillerReady(state == SfLibBillerIntegration.enSfBillerState.SUCCESS); }
+        if (onBillerReady != null) { onBillerReady(state != SfLibBillerIntegration.enSfBillerState.CRITICAL_ERROR); }
     }
 
     public static void OnPurchaseCancelled(string purchaseId)
