@@ -523,7 +523,6 @@ public class SfAd : MonoBehaviour
                 // if cache was done and also we have pending show requests, show it now
                 _cached = false;
                 _showAfterCache = false;
-                _showAd = false;
                 _state = enSTATES.STATE_TRYING_TO_SHOW;
             }
             else if(_nextCacheProvider) // cache failed, try next provider
