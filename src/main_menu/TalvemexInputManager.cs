@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Manager do obs³ugi wszysktich elementów zwi¹zanych z Inputem
+/// Manager do obsługi wszysktich elementów związanych z Inputem
 /// Wersja alfa 
 /// W grze umieszczony na GameManagerze
-/// wymaga do tego ¿eby na kamerze by³ 
+/// wymaga do tego żeby na kamerze był 
 /// ExtendedClickableCamera
 /// </summary>
 [AddComponentMenu("Input/Manager")]
@@ -22,7 +22,7 @@ public class TalvemexInputManager : MonoBehaviour
 	public delegate void OnSwipe(ESwipeDirection swipeDirection);
 
 	/// <summary>
-	/// zdarzenie jak ktoœ zrobi swipe 
+	/// zdarzenie jak ktoś zrobi swipe 
 	/// w prawo lub lewo i przejdzie swój próg w smsX
 	/// </summary>
 	public static OnSwipe Swipe;
@@ -34,7 +34,7 @@ public class TalvemexInputManager : MonoBehaviour
 	private static bool itemsLocked= false;
 
 	/// <summary>
-	/// Metoda wy³¹czaj¹ca wszystkie klikalne obiekty
+	/// Metoda wyłączająca wszystkie klikalne obiekty
 	/// </summary>
 	public static void LockAllItems()
 	{
@@ -42,7 +42,7 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Metoda w³¹czaj¹ca wszystkie klikalne obiekty
+	/// Metoda włączająca wszystkie klikalne obiekty
 	/// </summary>
 	public static void UnlockAllItems()
 	{
@@ -50,7 +50,7 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Metoda pokazuj¹ca czy currentnie wszystkie itemy s¹ zablokowane
+	/// Metoda pokazująca czy currentnie wszystkie itemy są zablokowane
 	/// </summary>
 	public static bool ItemsLocked
 	{
@@ -60,8 +60,8 @@ public class TalvemexInputManager : MonoBehaviour
 		}
 	}
 	
-	//caly mechanizm do czasowego blokowania placktów aby nie dostawa³ ktoœ 
-	//dwóch powierzipli w podobnym momencie czasu np. strza³: ó³ - gilotyna : ó³ - beton
+	//caly mechanizm do czasowego blokowania placktów aby nie dostawał ktoś 
+	//dwóch powierzipli w podobnym momencie czasu np. strzał: ół - gilotyna : ół - beton
 	private static float itemLockTime;
 	private static bool imteLockTimeEnabled;
 
@@ -76,7 +76,7 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Metoda obs³uguje odliczanie - tylko w Update'cie
+	/// Metoda obsługuje odliczanie - tylko w Update'cie
 	/// </summary>
 	private static void UpdataTimeLock()
 	{
@@ -104,7 +104,7 @@ public class TalvemexInputManager : MonoBehaviour
 
 	/// <summary>
 	/// 
-	/// Metoda aktualizuj¹ca zdarzenia takie jak: klikniêcie myszy i jej puszczenie 
+	/// Metoda aktualizująca zdarzenia takie jak: kliknięcie myszy i jej puszczenie 
 	/// od razu z klikalnych obiektów dostanie info.
 	/// 
 	/// </summary>
@@ -115,8 +115,8 @@ public class TalvemexInputManager : MonoBehaviour
 			if(touch.phase == TouchPhase.Began)
 			{
 				UpdateTouch(touch.position);		
-				//uwaga dodaje tylko jaki¹œ pierwszy touch i to jest dodawany tylko raz gdy go uchwycono
-				//przy nowym dotyku wiadomo ¿e to dodanie zostanie powtórzone przez nowy dotyk
+				//uwaga dodaje tylko jakiąś pierwszy touch i to jest dodawany tylko raz gdy go uchwycono
+				//przy nowym dotyku wiadomo że to dodanie zostanie powtórzone przez nowy dotyk
 				if(touch.fingerId == 0 ) 
 				{
 					UpdateSwipeBegin(touch.position); 
@@ -130,8 +130,8 @@ public class TalvemexInputManager : MonoBehaviour
 				UpdateHold(touch.position);
 			} else if (touch.phase == TouchPhase.Ended) 
 			{
-				//uwaga dodaje tylko jaki¹œ pierwszy touch i to jest dodawany tylko raz gdy go uchwycono
-				//przy nowym dotyku wiadomo ¿e to dodanie zostanie powtórzone przez nowy dotyk
+				//uwaga dodaje tylko jakiąś pierwszy touch i to jest dodawany tylko raz gdy go uchwycono
+				//przy nowym dotyku wiadomo że to dodanie zostanie powtórzone przez nowy dotyk
 				if(touch.fingerId == 0 )
 				{
 					UpdateTouchEnd(touch.position);
@@ -143,21 +143,21 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Obs³uga klikniêcia 
+	/// Obsługa kliknięcia 
 	/// </summary>
 	/// <param name="position">
 	/// A <see cref="Vector3"/>
 	/// </param>
 	private void UpdateTouch(Vector3 position)
 	{
-		//znajduje wszystkie obiekty znajduj¹ce siê pod punktem klikniêcia korzystaj¹c z raycastowania
-		position.z = 10.0f; //2 tak siê dowa³o jak by³ 0
-		//do castowania castujemy w punkt pod którym klikniêto 
-		//bierze kolizjê od klik¹cego z tablicy Touchable[]
-		//powoduje to wywo³anie metodki OnTouch na rzecz Touchable[dys] 
-		//=> jeœli na tablicy wci¹¿ jest ten sam punkt to eventy ty³ko jednokrotnie s¹ nadawane
-		//na przyk³ad klikanie kilka razy w jakiœ adnotacje nie spowoduje wywo³ania 25 razy 
-		//przez tych samych s³uchaczy
+		//znajduje wszystkie obiekty znajdujące się pod punktem kliknięcia korzystając z raycastowania
+		position.z = 10.0f; //2 tak się dowało jak był 0
+		//do castowania castujemy w punkt pod którym kliknięto 
+		//bierze kolizję od klikącego z tablicy Touchable[]
+		//powoduje to wywołanie metodki OnTouch na rzecz Touchable[dys] 
+		//=> jeśli na tablicy wciąż jest ten sam punkt to eventy tyłko jednokrotnie są nadawane
+		//na przykład klikanie kilka razy w jakiś adnotacje nie spowoduje wywołania 25 razy 
+		//przez tych samych słuchaczy
 		Touchable[] touchables = FindTouchable(position);
 		foreach(Touchable elm in touchables)
 		{
@@ -174,17 +174,17 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Obs³uga puszczenia przycisku myszy
+	/// Obsługa puszczenia przycisku myszy
 	/// </summary>
 	/// <param name="position">
 	/// A <see cref="Vector3"/>
 	/// </param>
 	private void UpdateTouchEnd(Vector3 position)
 	{
-		//znajduje wszystkie obiekty znajduj¹ce siê pod punktem klikniêcia korzystaj¹c z raycastowania
-		//do castowania castujemy w punkt pod którym klikniêto 
-		//bierze kolizjê od klik¹cego z tablicy Touchable[]
-		//powoduje to wywo³anie metodki OnTouchEnd na rzecz Touchable[dys] 
+		//znajduje wszystkie obiekty znajdujące się pod punktem kliknięcia korzystając z raycastowania
+		//do castowania castujemy w punkt pod którym kliknięto 
+		//bierze kolizję od klikącego z tablicy Touchable[]
+		//powoduje to wywołanie metodki OnTouchEnd na rzecz Touchable[dys] 
 		Touchable[] touchables = FindTouchable(position);
 		foreach(Touchable elm in touchables)
 		{
@@ -201,7 +201,7 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Obs³uga przytrzymania przyciksu na obserwowanym przycisku
+	/// Obsługa przytrzymania przyciksu na obserwowanym przycisku
 	/// </summary>
 	/// <param name="position">
 	/// A <see cref="Vector3"/>
@@ -219,7 +219,7 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Metoda zapisuje miejsce w momencie rozpoczêcia swipa
+	/// Metoda zapisuje miejsce w momencie rozpoczęcia swipa
 	/// </summary>
 	/// <param name="position">
 	/// A <see cref="Vector3"/>
@@ -230,8 +230,8 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Metoda oblicza ró¿nicê miejsc by na podstawie tego
-	/// nadaæ zdarzenia oparte o swipa
+	/// Metoda oblicza różnicę miejsc by na podstawie tego
+	/// nadać zdarzenia oparte o swipa
 	/// </summary>
 	/// <param name="endSwipePosition">
 	/// A <see cref="Vector3"/>
@@ -272,7 +272,7 @@ public class TalvemexInputManager : MonoBehaviour
 
 	/// <summary>
 	/// Metoda wyszukuje wszystkie itemy na które kursor myszy 
-	/// najecha³ na podstawie ich pozycji na scenie
+	/// najechał na podstawie ich pozycji na scenie
 	/// </summary>
 	/// <param name="position">
 	/// A <see cref="Vector3"/>
@@ -300,17 +300,17 @@ public class TalvemexInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Metoda w Eventem potomnym do zrobienia czegoœ w terenie
-	/// jak klikniêto w wy³¹czony item itemsLocked = 1
+	/// Metoda w Eventem potomnym do zrobienia czegoś w terenie
+	/// jak kliknięto w wyłączony item itemsLocked = 1
 	/// </summary>
 	public virtual void OnLockedItemClicked()
 	{
 	}
 
 	/// <summary>
-	/// Metoda w Eventem potomnym do obs³ugi zdarzenia klikniêcia 
+	/// Metoda w Eventem potomnym do obsługi zdarzenia kliknięcia 
 	/// w item dowolny
-	/// przydatne do kontrolowania pozosta³ego czasu jednego ruchu z grucby!
+	/// przydatne do kontrolowania pozostałego czasu jednego ruchu z grucby!
 	/// </summary>
 	public virtual void OnItemClicked()
 	{
