@@ -58,7 +58,7 @@ public class StraightEndlessCamera : SingletonBehaviour<StraightEndlessCamera> {
 		yield return new WaitForEndOfFrame();
 		Time.timeScale = 1f;
 		speed = 3f;
-		blabla = 4f;
+		rotationFactor = 4f;
 		while (lookAbove != startLookAbove || height != startHeight) {
 			if (lookAbove >= startLookAbove) {
 				lookAbove = startLookAbove;
@@ -73,12 +73,12 @@ public class StraightEndlessCamera : SingletonBehaviour<StraightEndlessCamera> {
 			}
 			yield return new WaitForFixedUpdate();
 		}
-		blabla = 1f;
+		rotationFactor = 1f;
 		speed = startSpeed;
 		Debug.Log("STOPPED MOTHAFUCKING COROUTINE");
 	}
 
-	float blabla = 1.0f;
+	float rotationFactor = 1.0f;
 
 	void FixedUpdate () {
 		if (target == null) {
@@ -110,8 +110,8 @@ public class StraightEndlessCamera : SingletonBehaviour<StraightEndlessCamera> {
 
 		// rotating camera
 		Vector3 x = _transform.rotation.eulerAngles;
-		x.z = cameraSpeed * 0.5f * blabla;
-		x.y = cameraSpeed * 0.75f * blabla;
+		x.z = cameraSpeed * 0.5f * rotationFactor;
+		x.y = cameraSpeed * 0.75f * rotationFactor;
 		_transform.rotation = Quaternion.Euler(x);
 	}
 

@@ -23,7 +23,7 @@ public class SfLibAdPlacementManager  {
 
     public static bool addAdPlacement(string placementSyntax)
     {
-        bool hadError = false;
+        bool added = false;
 
         if (placementSyntax != null && placementSyntax.Length > 0)
         {
@@ -46,12 +46,12 @@ public class SfLibAdPlacementManager  {
                     placement.initFromPlacementSyntax(parts[0], parts[1]);
                     _adPlacements.Add(parts[0], placement);
                    
-                    hadError = true;
+                    added = true;
                 }
             }
         }
 
-        return hadError;
+        return added;
     }
 
     public static SfLibAdPlacement getAdPlacement(string placement)
