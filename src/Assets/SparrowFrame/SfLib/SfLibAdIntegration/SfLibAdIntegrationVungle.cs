@@ -56,16 +56,10 @@ public class SfLibAdIntegrationVungle : SfLibAdIntegration {
         }
         else
         {
-            bool confirmed = false;
-            Sparrow sfGame = Sparrow.GetInstance();
-            string vcTt = "Coins";
-            string conTt = SfVungleConfig._confirmVCTitle, conClsTt = SfVungleConfig._confirmVCDescription;
-            int amount = SfVungleConfig._vcReward;
-    
             if (customRw == SfAd.CustomRewards.Off)
             {
 
-                _rewardVC = amount;
+                _rewardVC = SfVungleConfig._vcReward;
                 _rewardVG = 0;
                 _rewardVGItem = null;
 
@@ -76,9 +70,6 @@ public class SfLibAdIntegrationVungle : SfLibAdIntegration {
             }
             else
             {
-                string vgTt = "Item";
-                amount = vgAmount;
-
                 _rewardVC = 0;
                 _rewardVG = vgAmount;
                 _rewardVGItem = vgUid;

@@ -68,19 +68,19 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
         {
             bool confirmed = false;
             Sparrow sfGame = Sparrow.GetInstance();
-            string vcTt = "Coins";
-            string conTt = SfVungleConfig._confirmVCTitle, conClsTt = SfVungleConfig._confirmVCDescription;
+            string vcName = "Coins";
+            string title = SfVungleConfig._confirmVCTitle, description = SfVungleConfig._confirmVCDescription;
             int amount = SfVungleConfig._vcReward;
 
             if (customRw == SfAd.CustomRewards.Off)
             {
                 if (sfGame != null)
                 {
-                    vcTt = sfGame.vcName;
-                    conTt = conTt.Replace("##vc-name##", vcTt);
-                    conClsTt = conClsTt.Replace("##vc-name##", vcTt);
-                    conTt = conTt.Replace("##amount##", string.Empty+amount);
-                    conClsTt = conClsTt.Replace("##amount##", string.Empty+amount);
+                    vcName = sfGame.vcName;
+                    title = title.Replace("##vc-name##", vcName);
+                    description = description.Replace("##vc-name##", vcName);
+                    title = title.Replace("##amount##", string.Empty+amount);
+                    description = description.Replace("##amount##", string.Empty+amount);
                     confirmed = true;
                 }
 
@@ -90,11 +90,11 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
             }
             else
             {
-                string vgTt = "Item";
+                string vgName = "Item";
                 amount = vgAmount;
 
-                conTt = SfVungleConfig._confirmVGTitle;
-                conClsTt = SfVungleConfig._confirmVGDescription;
+                title = SfVungleConfig._confirmVGTitle;
+                description = SfVungleConfig._confirmVGDescription;
 
                 _rewardVC = 0;
                 _rewardVG = vgAmount;
@@ -105,16 +105,16 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
                     SfVirtualGood itm = sfGame.VgGetItem(vgUid);
                     if (itm != null)
                     {
-                        vgTt = itm.title;
-                        vcTt = sfGame.vcName;
+                        vgName = itm.title;
+                        vcName = sfGame.vcName;
 
-                        conTt = conTt.Replace("##vc-name##", vcTt);
-                        conClsTt = conClsTt.Replace("##vc-name##", vcTt);
-                        conTt = conTt.Replace("##amount##", string.Empty + amount);
-                        conClsTt = conClsTt.Replace("##amount##", string.Empty + amount);
+                        title = title.Replace("##vc-name##", vcName);
+                        description = description.Replace("##vc-name##", vcName);
+                        title = title.Replace("##amount##", string.Empty + amount);
+                        description = description.Replace("##amount##", string.Empty + amount);
 
-                        conTt = conTt.Replace("##vg-name##", vgTt);
-                        conClsTt = conClsTt.Replace("##vg-name##", vgTt);
+                        title = title.Replace("##vg-name##", vgName);
+                        description = description.Replace("##vg-name##", vgName);
                         confirmed = true;
                     }
                 }
@@ -123,7 +123,7 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
 
             if (confirmed)
             {
-                SfStandardDialog.QuickShowDialogYesNo(conTt, conClsTt, SfVungleConfig._confirmYes, SfVungleConfig._confirmNo, OnConfirm, null);
+                SfStandardDialog.QuickShowDialogYesNo(title, description, SfVungleConfig._confirmYes, SfVungleConfig._confirmNo, OnConfirm, null);
                 fireShowDone(placement);
             }
 
