@@ -61,11 +61,10 @@ public class SfLibAdIntegrationAdmob : SfLibAdIntegration {
 	
 	public override bool canShowAd (string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount)
 	{
-		bool retVa = false;
-		retVa = AdMob.isInterstitalReady();
+		bool ready = AdMob.isInterstitalReady();
 		
-		Debug.Log("@@@@ADMOB - canShow: "+retVa);
-		return retVa; 
+		Debug.Log("@@@@ADMOB - canShow: "+ready);
+		return ready; 
 	}
 
 	// AdMob event handling

@@ -62,10 +62,9 @@ public class SfLibAdIntegrationAdmobAuto : SfLibAdIntegration {
 	/// <param name="vgAmount">Vg amount.</param>
 	public override bool canShowAd (string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount)
 	{
-		bool retVa = false;
-		retVa = AdMob.isInterstitalReady();
+		bool ready = AdMob.isInterstitalReady();
 
-		Debug.Log("@@@@ADMOB - canShow: "+retVa);
-		return retVa; 
+		Debug.Log("@@@@ADMOB - canShow: "+ready);
+		return ready; 
 	}
 }

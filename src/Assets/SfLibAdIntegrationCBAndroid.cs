@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class SfLibAdIntegrationCBAndroid : SfLibAdIntegration {
 
-	private string lastGMGcachePlacement;
+	private string lastMoreAppsCachePlacement;
 	private string checkPlacement;
 
-	private SfChartBoostConfig _lccb;
+	private SfChartBoostConfig _config;
 
-	public SfLibAdIntegrationCBAndroid(SfChartBoostConfig lccb) {
-		_lccb = lccb;
+	public SfLibAdIntegrationCBAndroid(SfChartBoostConfig config) {
+		_config = config;
 
 		ChartboostAndroidManager.didFailToCacheMoreAppsEvent += didFailToLoadMoreAppsEvent;
 		ChartboostAndroidManager.didCacheInterstitialEvent += didCacheInterstitialEvent;
@@ -47,7 +47,7 @@ public class SfLibAdIntegrationCBAndroid : SfLibAdIntegration {
 			if (ChartboostAndroid.hasCachedMoreApps()) {
 				fireCache(placement);
 			} else {
-				lastGMGcachePlacement = placement;
+				lastMoreAppsCachePlacement = placement;
 				ChartboostAndroid.cacheMoreApps();
 			}
 		}
@@ -85,7 +85,7 @@ public class SfLibAdIntegrationCBAndroid : SfLibAdIntegration {
 	
 	private void didFailToLoadMoreAppsEvent() {
 		Debug.Log("didFailToLoadMoreAppsEvent");
-		fireCacheFailed(lastGMGcachePlacement);
+		fireCacheFailed(lastMoreAppsCachePlacement);
 	}
 
 	private void didCacheInterstitialEvent(string location) {
@@ -95,7 +95,7 @@ public class SfLibAdIntegrationCBAndroid : SfLibAdIntegration {
 
 	private void didCacheMoreAppsEvent() {
 		Debug.Log("didCacheMoreAppsEvent");
-		fireCache(lastGMGcachePlacement);
+		fireCache(lastMoreAppsCachePlacement);
 	}
 
 	private void didFailToLoadInterstitialEvent(string location) {

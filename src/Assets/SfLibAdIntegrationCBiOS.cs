@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class SfLibAdIntegrationCBiOS : SfLibAdIntegration {
 	
-	private string lastGMGcachePlacement;
+	private string lastMoreAppsCachePlacement;
 	
 	public SfLibAdIntegrationCBiOS() {
 		HookEvents();
@@ -87,14 +87,14 @@ public class SfLibAdIntegrationCBiOS : SfLibAdIntegration {
 	}
 	
 	void didFailToLoadMoreAppsEvent() {
-		fireCacheFailed(lastGMGcachePlacement);
+		fireCacheFailed(lastMoreAppsCachePlacement);
 	}
 	
 	void didFinishMoreAppsEvent(string param) {
 	}
 	
 	void didCacheMoreAppsEvent() {
-		fireCache(lastGMGcachePlacement);
+		fireCache(lastMoreAppsCachePlacement);
 	}
 	
 }

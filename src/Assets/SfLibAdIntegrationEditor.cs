@@ -2,10 +2,10 @@ using UnityEngine;
 
 // Editor/test implementation of the ad-integration.
 public class SfLibAdIntegrationEditor : SfLibAdIntegration {
-	private SfEditorTestAds _ed;
+	private SfEditorTestAds _testAds;
 	
-	public SfLibAdIntegrationEditor(SfEditorTestAds ed) {
-		_ed = ed;
+	public SfLibAdIntegrationEditor(SfEditorTestAds testAds) {
+		_testAds = testAds;
 	}
 	
 	public override string getName ()
@@ -23,16 +23,15 @@ public class SfLibAdIntegrationEditor : SfLibAdIntegration {
 		
 	public override void showAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
 		if (tp == SfAd.AdType.Interstitial) {
-			Transform prefab = Object.Instantiate(_ed.prefabTestAd) as Transform;
-			TestAdUnit go = prefab.gameObject.GetComponent<TestAdUnit>();
-			go.integrator = this;
-			go.placement = placement;
+			Transform testAd = Object.Instantiate(_testAds.prefabTestAd) as Transform;
+			TestAdUnit unit = testAd.gameObject.GetComponent<TestAdUnit>();
+			unit.integrator = this;
+			unit.placement = placement;
 			if (rw != SfAd.Rewards.Off && customRw == SfAd.CustomRewards.Off) {
-				go.virtualCurrency = _ed.vcReward;
+				unit.virtualCurrency = _testAds.vcReward;
 			} else if (rw != SfAd.Rewards.Off && customRw != SfAd.CustomRewards.Off) {
-				go.integrator = this;
-				go.uidVirtualGood = vgUid;
-				go.amount = vgAmount;
+				unit.uidVirtualGood = vgUid;
+				unit.amount = vgAmount;
 			}
 		} else {
 			Application.OpenURL("http://www.studio.example");
