@@ -15,7 +15,7 @@ public class SfDebugState : MonoBehaviour
 	
 	private float debugConfigInterval = 2f;
 	
-	private Sparrow _lc = null;
+	private Sparrow _sf = null;
 	private SfVirtualGood _vg = null;
 	private string _vgcached = string.Empty;
 	

@@ -33,15 +33,15 @@ public class SfDialog : MonoBehaviour
 
 	void BroadcastMessage (string msg)
 	{
-		Object[] monoBvrs = FindObjectsOfType(typeof(GameObject)) ;
+		Object[] gameObjects = FindObjectsOfType(typeof(GameObject)) ;
 		
-		foreach(Object mb in monoBvrs)
+		foreach(Object go in gameObjects)
 		{
-			if(mb) 
+			if(go) 
 			{
-				if((mb as GameObject).transform.parent == null)
+				if((go as GameObject).transform.parent == null)
 				{
-					(mb as GameObject).BroadcastMessage(msg, SendMessageOptions.DontRequireReceiver);
+					(go as GameObject).BroadcastMessage(msg, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

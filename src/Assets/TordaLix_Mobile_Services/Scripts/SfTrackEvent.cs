@@ -18,11 +18,11 @@ public class SfTrackEvent : MonoBehaviour
 	{
 		if ((eventName != null) && (eventName.Length>0))
 		{
-			Sparrow lc = Sparrow.GetInstance ();
+			Sparrow sf = Sparrow.GetInstance ();
 			
-			if (lc != null)
+			if (sf != null)
 			{
-				lc.TrackEvent (eventName);
+				sf.TrackEvent (eventName);
 			}
 		}
 	}

@@ -25,15 +25,15 @@ public class FuseboxxConfig : MonoBehaviour
 		FuseAPI.GameDataSetAcknowledged += onGameDataSetAcknowledged;
 		FuseAPI.SessionStartReceived += onSessionStartReceived;
 
-		Sparrow fac = Sparrow.GetInstance();
-		if(fac != null)
+		Sparrow sf = Sparrow.GetInstance();
+		if(sf != null)
 		{
-			fac.onPurchaseComplete += OnSparrowPurchase;
-			fac.onPurchaseRefunded += OnSparrowPurchaseRefund;
-			fac.onPurchaseCancelled += OnSparrowPurchaseCancelled;
-			fac.OnChangeVC += OnSparrowChangeVC;
-			fac.OnRewardVC += OnSparrowRewardVC;
-			fac.OnChangeVG += OnSparrowChangeVG;
+			sf.onPurchaseComplete += OnSparrowPurchase;
+			sf.onPurchaseRefunded += OnSparrowPurchaseRefund;
+			sf.onPurchaseCancelled += OnSparrowPurchaseCancelled;
+			sf.OnChangeVC += OnSparrowChangeVC;
+			sf.OnRewardVC += OnSparrowRewardVC;
+			sf.OnChangeVG += OnSparrowChangeVG;
 		}
 
 		FuseAPI.StartSession(gameId);
@@ -115,8 +115,8 @@ public class FuseboxxConfig : MonoBehaviour
 
 	void OnSparrowChangeVC(int oldVC ,int newVC)
 	{
-		Sparrow fac = Sparrow.GetInstance();
-		if(fac != null)
+		Sparrow sf = Sparrow.GetInstance();
+		if(sf != null)
 		{
 			Debug.Log("Change VC");
 			FuseAPI.RegisterCurrency(1, newVC);
@@ -125,8 +125,8 @@ public class FuseboxxConfig : MonoBehaviour
 
 	void OnSparrowChangeVG(SfVirtualGood vg ,int oldQ ,int newQ)
 	{
-		Sparrow fac = Sparrow.GetInstance();
-		if(fac != null)
+		Sparrow sf = Sparrow.GetInstance();
+		if(sf != null)
 		{
 			Debug.Log("Change Good");
 			FuseAPI.RegisterEvent("buy-vg","item" , vg.gameObject.name, "price", vg.vcUnitPrice);
@@ -135,8 +135,8 @@ public class FuseboxxConfig : MonoBehaviour
 
 	void OnSparrowRewardVC(int oldVC ,int newVC ,string source)
 	{
-		Sparrow fac = Sparrow.GetInstance();
-		if(fac != null)
+		Sparrow sf = Sparrow.GetInstance();
+		if(sf != null)
 		{
 			string src = source != null ? source : "<unknown>";
 
@@ -197,12 +197,12 @@ public class FuseboxxConfig : MonoBehaviour
 	{
 		Debug.Log("onSessionStartReceived");
 
-		Sparrow fac = Sparrow.GetInstance();
-		if(fac != null)
+		Sparrow sf = Sparrow.GetInstance();
+		if(sf != null)
 		{
-			if(fac.IsFirtTimeStart())
+			if(sf.IsFirtTimeStart())
 			{
-				FuseAPI.RegisterCurrency(1, fac.VcGetAmount());
+				FuseAPI.RegisterCurrency(1, sf.VcGetAmount());
 				FuseAPI.RegisterCurrency(3, 0);
 				FuseAPI.RegisterCurrency(4, 0);
 			}

@@ -57,11 +57,11 @@ public class SfLibAdIntegrationFbLike : SfLibAdIntegration
 	{
 		FuseAPI.RegisterEvent("fb-like-ok");
 
-		Sparrow fac = Sparrow.GetInstance();
+		Sparrow sf = Sparrow.GetInstance();
 
-		if(fac != null)
+		if(sf != null)
 		{
-			fac.VcReward(25, "fb-like");
+			sf.VcReward(25, "fb-like");
 
 			Application.OpenURL(facebookUrl);
 			PlayerPrefs.SetInt("fb-like", 1);

@@ -11,12 +11,12 @@ public class SparrowListner : MonoBehaviour
 
 	void SfStart() 
 	{
-		Sparrow fac = Sparrow.GetInstance();
-		if(fac != null)
+		Sparrow sf = Sparrow.GetInstance();
+		if(sf != null)
 		{
-			fac.onPurchaseCancelled += OnSparrowPurchaseCancelled;
+			sf.onPurchaseCancelled += OnSparrowPurchaseCancelled;
 
-			fac.OnRewardVC += onSparrowReward;
+			sf.OnRewardVC += onSparrowReward;
 		}
 
 	}
