@@ -63,7 +63,7 @@ public class StraightEndlessGenerator : MonoBehaviour
     }
 
     private void ShuffleSegments() {
-        shuffledSegmentList = GnatMisc.RandomPermutation<Segment>(segmentPrefabList) as Segment[];
+        shuffledSegmentList = GnatMisc.RandomPermutation<Segment>(segmentPrefabList);
     }
 
     public static StraightEndlessGenerator GetGeneratorByName(string name) {

@@ -243,11 +243,9 @@ public class Sparrow : MonoBehaviour
 	}
 	public void TrackVcAdd(int current, int added)
 	{
-		int oldAmount = current;
-		int addValue = added;
-		TrackEvent("sf-vc-add", "total", "" + (oldAmount + addValue), "added", addValue);
+		TrackEvent("sf-vc-add", "total", "" + (current + added), "added", added);
 		if (isFuseEnabled)
-			FuseAPI.RegisterCurrency(1, oldAmount + addValue);
+			FuseAPI.RegisterCurrency(1, current + added);
 	}
 
 	public int VcGetAmount()
@@ -269,11 +267,9 @@ public class Sparrow : MonoBehaviour
 	}
 	public void TrackVcSpend(int current, int spend)
 	{
-		int oldAmount = current;
-		int addValue = spend;
-		TrackEvent("sf-vc-spend", "total", "" + (oldAmount - addValue), "spent", addValue);
+		TrackEvent("sf-vc-spend", "total", "" + (current - spend), "spent", spend);
 		if (isFuseEnabled)
-			FuseAPI.RegisterCurrency(1, oldAmount - addValue);
+			FuseAPI.RegisterCurrency(1, current - spend);
 	}
 
 	public void VcReward(int amount, string source)
@@ -290,9 +286,8 @@ public class Sparrow : MonoBehaviour
 		TrackEvent("sf-vc-reward", "source", source !=null?source:"<unknown>", "reward", amount);
 		if (isFuseEnabled)
 		{
-			int amt = amount;
 			int overall = PlayerPrefs.GetInt("_fuse.total.rewareded", 0);
-			overall += amt;
+			overall += amount;
 			PlayerPrefs.SetInt("_fuse.total.rewareded", overall);
 			FuseAPI.RegisterCurrency(4, overall);
 		}
@@ -415,10 +410,9 @@ public class Sparrow : MonoBehaviour
 	{
 		TrackEvent("sf-vg-reward", "source", source !=null?source:"<unknown>", item, quantity);
 		if (isFuseEnabled) {
-			int val = totalVcValue;
-			if (val > 0) {
+			if (totalVcValue > 0) {
 				int overall = PlayerPrefs.GetInt("_fuse.total.rewareded", 0);
-				overall += val;
+				overall += totalVcValue;
 				PlayerPrefs.SetInt("_fuse.total.rewareded", overall);
 				FuseAPI.RegisterCurrency(4, overall);
 			}

@@ -294,8 +294,7 @@ public class SfLibAdPlacement {
         {
             if (glb.Contains("*"))
             {
-                string str = glb;
-                str=str.Replace("*", string.Empty);
+                string str = glb.Replace("*", string.Empty);
                 int val;
                 if (int.TryParse(str, out val))
                 { 
@@ -305,8 +304,7 @@ public class SfLibAdPlacement {
             else
             if (glb.Contains("#"))
             {
-                string str = glb;
-                str = str.Replace("#", string.Empty);
+                string str = glb.Replace("#", string.Empty);
                 int val;
                 if (int.TryParse(str, out val))
                 { 
@@ -354,8 +352,7 @@ public class SfLibAdPlacement {
                 {
                     if (cparts[o].Contains("*"))
                     {
-                        string str = cparts[o];
-                        str = str.Replace("*", string.Empty);
+                        string str = cparts[o].Replace("*", string.Empty);
                         int val;
                         if (int.TryParse(str, out val))
                         {
@@ -365,8 +362,7 @@ public class SfLibAdPlacement {
                     else
                     if (cparts[o].Contains("#"))
                     {
-                        string str = cparts[o];
-                        str = str.Replace("#", string.Empty);
+                        string str = cparts[o].Replace("#", string.Empty);
                         int val;
                         if (int.TryParse(str, out val))
                         {
@@ -376,8 +372,7 @@ public class SfLibAdPlacement {
                     else
                     if (cparts[o].Contains("%"))
                     {
-                        string str = cparts[o];
-                        str = str.Replace("%", string.Empty);
+                        string str = cparts[o].Replace("%", string.Empty);
                         int val;
                         if (int.TryParse(str, out val))
                         {

@@ -22,7 +22,7 @@ public class SfPlayHavenConfig : MonoBehaviour {
 
 		if(switchedOn){
 			Transform phmTransform = transform.FindChild("PlayHavenManager");
-			_phm = (PlayHavenManager)phmTransform.GetComponent<PlayHavenManager>();
+			_phm = phmTransform.GetComponent<PlayHavenManager>();
             _phm.tokenAndroid = appToken;
             _phm.secretAndroid = signatureToken;
 

@@ -25,8 +25,7 @@ public class SfVungleConfig : MonoBehaviour {
 
     private void SfStart() {
         
-        string appToken = string.Empty;	
-        appToken = SfLibUserData.GetConfig("sf-vungle-appid", string.Empty );
+        string appToken = SfLibUserData.GetConfig("sf-vungle-appid", string.Empty );
 		
 		if(!switchedOn || appToken == null|| appToken.Length == 0){
 			Destroy(gameObject);

@@ -141,12 +141,12 @@ public class FuseboxxConfig : MonoBehaviour
 			string src = source != null ? source : "<unknown>";
 
 			Debug.Log("Reward VC");
-			FuseAPI.RegisterEvent("sf-vc-reward", "provider", src ,"amount" , (double)(newVC-oldVC));
+			FuseAPI.RegisterEvent("sf-vc-reward", "provider", src ,"amount" , newVC-oldVC);
 
-			int newVCInt = (int)(newVC-oldVC);
+			int earned = newVC-oldVC;
 
 			int totVCEarn = PlayerPrefs.GetInt("_fuse.total.rewareded", 0);
-			totVCEarn = totVCEarn + newVCInt;
+			totVCEarn = totVCEarn + earned;
 			PlayerPrefs.SetInt("_fuse.total.rewareded", totVCEarn);
 			FuseAPI.RegisterCurrency(4, totVCEarn);
 		}

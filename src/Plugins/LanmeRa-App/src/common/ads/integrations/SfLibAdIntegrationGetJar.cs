@@ -36,14 +36,14 @@ public class SfLibAdIntegrationGetJar : SfLibAdIntegration {
             if (SfGetJarConfig._rsdkGetjarClient != null) {
                 if (SfGetJarConfig._isResolutionPending == true) {
                     if (sparrow != null) {
-                        sparrow.TrackEvent("sf-getjar-showOffers", "mode", "showResolutionUi", "coins", (double)vcs);
+                        sparrow.TrackEvent("sf-getjar-showOffers", "mode", "showResolutionUi", "coins", vcs);
                     }
                     SfGetJarConfig._isResolutionPending = false;
                     SfGetJarConfig._showEarnOnConnect = true;
                     SfGetJarConfig._rsdkGetjarClient.Call("showResolutionUi", "GetJar Config", "OnActivityResult");
                 } else {
                     if (sparrow != null) {
-                        sparrow.TrackEvent("sf-getjar-showOffers", "mode", "showEarnUi", "coins", (double)vcs);
+                        sparrow.TrackEvent("sf-getjar-showOffers", "mode", "showEarnUi", "coins", vcs);
                     }
                     SfGetJarConfig._rsdkGetjarClient.Call("showEarnUi", SfGetJarConfig.CURRENCY_KEY, "GetJar Config", "OnActivityResult");
                 }

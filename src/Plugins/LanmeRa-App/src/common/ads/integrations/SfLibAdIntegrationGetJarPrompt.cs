@@ -70,14 +70,14 @@ public class SfLibAdIntegrationGetJarPrompt : SfLibAdIntegration {
             if (SfGetJarConfig._rsdkGetjarClient != null) {
                 if (SfGetJarConfig._isResolutionPending == true) {
                     if (sparrow != null) {
-                        sparrow.TrackEvent("sf-getjarp-showOffers", "mode", "showResolutionUi", "coins", (double)vcs);
+                        sparrow.TrackEvent("sf-getjarp-showOffers", "mode", "showResolutionUi", "coins", vcs);
                     }
                     SfGetJarConfig._isResolutionPending = false;
                     SfGetJarConfig._showEarnOnConnect = true;
                     SfGetJarConfig._rsdkGetjarClient.Call("showResolutionUi", "GetJar Config", "OnActivityResult");
                 } else {
                     if (sparrow != null) {
-                        sparrow.TrackEvent("sf-getjarp-showOffers", "mode", "showEarnUi", "coins", (double)vcs);
+                        sparrow.TrackEvent("sf-getjarp-showOffers", "mode", "showEarnUi", "coins", vcs);
                     }
                     SfGetJarConfig._rsdkGetjarClient.Call("showEarnUi", SfGetJarConfig.CURRENCY_KEY, "GetJar Config", "OnActivityResult");
                 }
