@@ -623,7 +623,7 @@ public class Sparrow : MonoBehaviour
 		}
 		
 		if (developmentMode) {
-			onlineData = ((TextAsset)Resources.Load("Sparrow/testsettings" + ("Android"))).ToString();
+			onlineData = ((TextAsset)Resources.Load("Sparrow/testsettingsAndroid")).ToString();
 		}
 
 		initOnlineSettings(onlineData);

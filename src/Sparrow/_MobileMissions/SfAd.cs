@@ -476,14 +476,14 @@ public class SfAd : MonoBehaviour
         case enSTATES.STATE_TRYING_TO_SHOW:
             int result = Show();
 
-            // state transition due to the results of showing from the __provider
+            // state transition due to the results of showing from the provider
             switch(result)
             {
-            // __provider accepted showing request
+            // provider accepted showing request
             case 1:
                 _state = enSTATES.STATE_SHOWING;
                 break;
-            // __provider rejects showing request, try a new __provider
+            // provider rejects showing request, try a new provider
             case -3:
                 _state = enSTATES.STATE_FINDING_PROVIDER;
                 break;
@@ -549,8 +549,8 @@ public class SfAd : MonoBehaviour
             }
             break;
 
-        // after __provider accepted showing request,
-        // waiting for the the event where __provider says ad finished showing
+        // after provider accepted showing request,
+        // waiting for the the event where provider says ad finished showing
         case enSTATES.STATE_SHOWING:
             if (invalid == true)
             {
@@ -558,7 +558,7 @@ public class SfAd : MonoBehaviour
             }
             else if (_showAd || _cacheAd)
             {
-                // The __provider is invalidated now since it exposed onShowDone event
+                // The provider is invalidated now since it exposed onShowDone event
                 // is is being invalidated, we release it and go back to limbo, to request a new provider
                 releaseCurrentProvider();
                 _state = enSTATES.STATE_LIMBO;
