@@ -171,7 +171,7 @@ public class MobManager : SingletonBehaviour<MobManager> {
 			
 			for (int i = 0; i < random.Next(2)+1; ++i)
 			{
-				takenTracks.Enqueue(random.NextExcluding(4, takenTracks));
+				takenTracks.Enqueue(random.NextExcluding(StraightEndlessGenerator.numberOfTracks, takenTracks));
 			}
 			
 			takenTracks.Dequeue();

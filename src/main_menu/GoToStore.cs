@@ -20,6 +20,6 @@ public class GoToStore: MenuButton {
 		ItemSelector.ResetPrice();
 		if (MainMenuManager.instance.currentId != 0)
 			MainMenuManager.instance.Back ();
-		MainMenuManager.instance.ChangeMenu(2);
+		MainMenuManager.instance.ChangeMenu(MainMenuManager.instance.storeId);
 	}
 }

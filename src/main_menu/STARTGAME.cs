@@ -15,6 +15,6 @@ public class STARTGAME : MenuButton {
 	public override void OnTouch ()
 	{
 		LoopedEnviroment.loop = 0.0f;
-		MainMenuManager.instance.ChangeMenu(4);
+		MainMenuManager.instance.ChangeMenu(MainMenuManager.instance.startGameId);
 	}
 }

@@ -354,10 +354,10 @@ public class CoinTruckBehaviour : MonoBehaviour
 		for (int i = 0; i < 15; i++)
 		{
 			var o = GetRandomThrowable();
-			Instantiate(o.prefab, (GameManager.instance.playerTransform.position.z + (45 + 10 * i)) * Vector3.forward + Vector3.right * StraightEndlessGenerator.TrackX(Random.Range(0, 4)), Quaternion.Euler(Random.insideUnitSphere));
+			Instantiate(o.prefab, (GameManager.instance.playerTransform.position.z + (45 + 10 * i)) * Vector3.forward + Vector3.right * StraightEndlessGenerator.TrackX(Random.Range(0, StraightEndlessGenerator.numberOfTracks)), Quaternion.Euler(Random.insideUnitSphere));
 			yield return new WaitForSeconds(0.1f);
 		}
-		Instantiate(throwables[2].prefab, (GameManager.instance.playerTransform.position.z + 150) * Vector3.forward + Vector3.right * StraightEndlessGenerator.TrackX(Random.Range(0, 4)), Quaternion.Euler(Random.insideUnitSphere));
+		Instantiate(throwables[2].prefab, (GameManager.instance.playerTransform.position.z + 150) * Vector3.forward + Vector3.right * StraightEndlessGenerator.TrackX(Random.Range(0, StraightEndlessGenerator.numberOfTracks)), Quaternion.Euler(Random.insideUnitSphere));
 		Destroy(gameObject);
 	}
 
