@@ -55,7 +55,7 @@ public class GameTests
 		World.Play("wait 1");
 	}
 
-	// ---- one test per job ----
+	// ---- the game, played from the menu ----
 
 	[Fact]
 	public void Menu_ButtonsMoveTheCameraEscapeGoesBackEmptySpaceDoesNothing()
@@ -260,7 +260,7 @@ public class GameTests
 		Assert.Single(Object.FindObjectsOfType(typeof(DontDestroy)));
 	}
 
-	// ---- the rules the jobs rest on ----
+	// ---- the rules the game rests on ----
 
 	[Theory]
 	[InlineData(0, "0")]

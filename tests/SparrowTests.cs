@@ -49,7 +49,7 @@ public class SparrowTests
 		return ad;
 	}
 
-	// ---- Job 1: boot ----
+	// ---- boot ----
 
 	[Fact]
 	public void Boot_MakesTheUserAndStartsCoinsTracksTheStartAndOpensTheMenu()
@@ -112,7 +112,7 @@ public class SparrowTests
 		Assert.Equal("intro", Application.loadedLevelName);
 	}
 
-	// ---- Job 2: coins and virtual goods ----
+	// ---- coins and virtual goods ----
 
 	[Fact]
 	public void Coins_AddSpendBuyAndRewardFromTypedCalls()
@@ -152,7 +152,7 @@ public class SparrowTests
 		Assert.Equal("0", Last("sf-vg-decrease")["total-amount"]);
 	}
 
-	// ---- Job 3: in-app purchases ----
+	// ---- in-app purchases ----
 
 	[Fact]
 	public void Purchase_TappedPackIsAnsweredUnpaidAndOnlyACompletedOneAddsCoins()
@@ -214,7 +214,7 @@ public class SparrowTests
 		Assert.Equal(new[] { "gp2" }, Unibiller.purchasesStarted);
 	}
 
-	// ---- Job 4: ads ----
+	// ---- ads ----
 
 	[Fact]
 	public void Ads_RewardedPromptPaysForAWatchedVideoAndAPlainVideoPaysNothing()
@@ -360,7 +360,7 @@ public class SparrowTests
 		Assert.Equal(2, AdMob.requests.Count);
 	}
 
-	// ---- Job 5: GetJar vouchers ----
+	// ---- GetJar vouchers ----
 
 	[Fact]
 	public void GetJar_QueuedVoucherIsRedeemedAndRewardedOnce()
@@ -403,7 +403,7 @@ public class SparrowTests
 		Assert.Equal(500, sparrow.VcGetAmount());
 	}
 
-	// ---- Job 6: levels ----
+	// ---- levels ----
 
 	[Fact]
 	public void Levels_CompleteCapsStarsUnlocksTheNextLevelAndFiresEvents()
@@ -446,7 +446,7 @@ public class SparrowTests
 		Assert.Null(sparrow.LvGetLevelUserState("city", 3));
 	}
 
-	// ---- Job 7: tracking and social ----
+	// ---- tracking and social ----
 
 	[Fact]
 	public void Tracking_FlurrySessionFollowsPausesAndSocialButtonsTrackOrOpenThePage()
@@ -486,7 +486,7 @@ public class SparrowTests
 		Assert.Equal(1, FuseAPI.adsShown);
 	}
 
-	// ---- Job 8: dialogs ----
+	// ---- dialogs ----
 
 	[Fact]
 	public void Dialogs_ConfirmedLikeRewardsAndCancelledOfferIsDropped()
