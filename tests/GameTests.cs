@@ -145,6 +145,8 @@ public class GameTests
 		CoinTruckBehaviour truck = game.coinTruckBehaviour;
 		Ram();
 		Assert.Equal(0.65f, truck.hitPoints, 3);
+		World.Play("wait 0.1", "hold up 0.1");
+		Assert.Equal(1f, game.playerCarBehaviour.speedMultipler);
 		Assert.NotEqual(0, GameObject.Find("SkidSmoke").GetComponent<ParticleEmitter>().particleCount);
 		Ram();
 		Ram();
@@ -196,8 +198,16 @@ public class GameTests
 	public void Crash_CostsHpWithHitFrameAndSoundHpZeroEndsTheRunOnTheSummary()
 	{
 		GameManager game = Run();
+		Transform cam = Camera.main.transform;
+		Vector3 up = cam.up, forward = cam.forward;
+		float shaken = 0;
 		Throw(3, 1.5f);
-		World.Play("wait 0.3");
+		for (int step = 0; step < 15; step++)
+		{
+			World.Play("wait 0.02");
+			shaken = Mathf.Max(shaken, Vector3.Distance(up, cam.up) + Vector3.Distance(forward, cam.forward));
+		}
+		Assert.True(shaken > 0.02f);
 		Assert.Equal(Mathf.PI - 0.41736487f, game.playerHP, 3);
 		Assert.True(GameObject.Find("HitFrame").renderer.enabled);
 		Assert.Contains(GameObject.Find("CarSounds").GetComponentsInChildren<AudioSource>(), s => s.isPlaying);

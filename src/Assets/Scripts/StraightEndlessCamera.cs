@@ -91,17 +91,6 @@ public class StraightEndlessCamera : SingletonBehaviour<StraightEndlessCamera> {
 			return;
 		}
 
-		if (shake_intensity > 0) {
-			_transform.position = _transform.position + Random.insideUnitSphere * shake_intensity;
-			_transform.rotation = new Quaternion(
-				_transform.rotation.x + Random.Range(-shake_intensity, shake_intensity) * 0.2f,
-				_transform.rotation.y + Random.Range(-shake_intensity, shake_intensity) * 0.2f,
-				_transform.rotation.z + Random.Range(-shake_intensity, shake_intensity) * 0.2f,
-				_transform.rotation.w + Random.Range(-shake_intensity, shake_intensity) * 0.2f);
-
-			shake_intensity -= shake_decay;
-		}
-		
 		_transform.position = Vector3.up * (height + target.position.y * 0.4f) 
 				+ Vector3.forward * Mathf.Lerp(transform.position.z, target.position.z - distance, Time.fixedDeltaTime * 33) 
 				+ Vector3.right * (Mathf.SmoothDamp(_transform.position.x, target.position.x * cameraCentering, ref cameraSpeed, 1.0f / speed));
@@ -113,6 +102,17 @@ public class StraightEndlessCamera : SingletonBehaviour<StraightEndlessCamera> {
 		x.z = cameraSpeed * 0.5f * rotationFactor;
 		x.y = cameraSpeed * 0.75f * rotationFactor;
 		_transform.rotation = Quaternion.Euler(x);
+
+		if (shake_intensity > 0) {
+			_transform.position = _transform.position + Random.insideUnitSphere * shake_intensity;
+			_transform.rotation = new Quaternion(
+				_transform.rotation.x + Random.Range(-shake_intensity, shake_intensity) * 0.2f,
+				_transform.rotation.y + Random.Range(-shake_intensity, shake_intensity) * 0.2f,
+				_transform.rotation.z + Random.Range(-shake_intensity, shake_intensity) * 0.2f,
+				_transform.rotation.w + Random.Range(-shake_intensity, shake_intensity) * 0.2f);
+
+			shake_intensity -= shake_decay;
+		}
 	}
 
 	public void Shake () {

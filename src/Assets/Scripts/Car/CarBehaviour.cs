@@ -35,6 +35,8 @@ public class CarBehaviour : MonoBehaviour
     private bool steeringDisabled;
     private bool brakingDisabled;
     private bool turboDisabled;
+    private bool brakesCut;
+    private bool turboCut;
     private Vector3 shadowRotation;
     private Vector3 shadowStartRotation;
     private float cointruckDistanceSpeedMultipler = 1;
@@ -205,13 +207,13 @@ public class CarBehaviour : MonoBehaviour
         else
         {
             nitro = Mathf.Clamp(nitro + nitroRegenRate, 0f, 1f);
-            brakingDisabled = false;
+            brakingDisabled = brakesCut;
         }
 
         if (speedMultipler < 1f)
             turboDisabled = true;
         else
-            turboDisabled = false;
+            turboDisabled = turboCut;
 
         if (speedMultipler > 1f)
             desiredFOV = defaultFOV * speedMultipler;
@@ -322,9 +324,9 @@ public class CarBehaviour : MonoBehaviour
 
     IEnumerator CutBrakesFor_(float time)
     {
-        brakingDisabled = true;
+        brakingDisabled = brakesCut = true;
         yield return new WaitForSeconds(time);
-        brakingDisabled = false;
+        brakingDisabled = brakesCut = false;
     }
 
     public void StartTurbo()
@@ -369,9 +371,9 @@ public class CarBehaviour : MonoBehaviour
 
     IEnumerator CutTurboFor_(float time)
     {
-        turboDisabled = true;
+        turboDisabled = turboCut = true;
         yield return new WaitForSeconds(time);
-        turboDisabled = false;
+        turboDisabled = turboCut = false;
     }
 
     void BangedOnSomething(float targetSpeedMultipler = 0.1f)
