@@ -304,7 +304,7 @@ public class SparrowTests
 		Assert.Empty(VungleAndroid.shown);
 		Assert.DoesNotContain("sf-showAd", Tracked(0));
 
-		World.Play("sparrow EnableAdPlacement video true", "message AdVideo OnClick", "wait 1");
+		World.Play("sparrow EnableAdPlacement video true", "sparrow EnableAdPlacement supervideo false", "message AdVideo OnClick", "wait 1");
 		Assert.Single(VungleAndroid.shown);
 	}
 
@@ -481,9 +481,11 @@ public class SparrowTests
 		Assert.Contains(FuseAPI.events, e => e.name == "sf-payment-done" && e.paramValue == "gp1");
 
 		VungleAndroid.fill = false;
-		World.Play("message AdVideo OnClick", "wait 1");
+		ChartboostAndroid.fill = false;
+		World.Play("message AdVideo OnClick", "wait 1", "tap MoreGames", "wait 1");
 		Assert.Equal("fuseOLD", Last("sf-showAd")["provider"]);
 		Assert.Equal(1, FuseAPI.adsShown);
+		Assert.Equal(1, FuseAPI.moreGamesShown);
 	}
 
 	// ---- dialogs ----

@@ -83,7 +83,7 @@ public class Sparrow : MonoBehaviour
 	public int buildVersion			= 1;
 	public string vcName			= "Coins";
 	private List<SfVirtualGood> virtualGoods = new List<SfVirtualGood>();
-	private String adPlacesDisabled = string.Empty;
+	private String adPlacesDisabled = ";";
 	
 	private bool skipFirst = true;
 	#endregion
@@ -197,7 +197,7 @@ public class Sparrow : MonoBehaviour
 		if(placement == null || placement.Length == 0)
 			return false;
 		
-		placement = placement.ToLower() + ";";
+		placement = ";" + placement.ToLower() + ";";
 		return adPlacesDisabled.IndexOf(placement) <= -1;
 	}
 
@@ -206,7 +206,7 @@ public class Sparrow : MonoBehaviour
 		if(enabled)
 		{
 			if(!IsAdPlacementEnabled(placement))
-				adPlacesDisabled = adPlacesDisabled.Replace(placement.ToLower() + ";", string.Empty);
+				adPlacesDisabled = adPlacesDisabled.Replace(";" + placement.ToLower() + ";", ";");
 		}
 		else
 		{
@@ -662,7 +662,7 @@ public class Sparrow : MonoBehaviour
 			}
 
 			float waitTime = 0.5f;
-			float countdown = fuseTO/1000;
+			float countdown = fuseTO/1000f;
 
 			while(isFuseConnectionInProgress)
 			{

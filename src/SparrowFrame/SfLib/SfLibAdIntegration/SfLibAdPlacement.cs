@@ -121,7 +121,7 @@ public class SfLibAdPlacement {
         for (int i = 0; i < _adProviders.Count; i++)
         {
             at += _adProviders[i]._alloc_percentage;
-            if (num <= at)
+            if (num < at)
             {
                 return i;
             }

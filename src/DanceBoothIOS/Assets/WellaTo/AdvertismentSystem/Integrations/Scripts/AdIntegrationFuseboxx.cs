@@ -37,6 +37,10 @@ public class AdIntegrationFuseboxx : SfLibAdIntegration
 			plc = placement;
 			FuseAPI.CheckAdAvailable();
 		}
+		else
+		{
+			fireCache(placement);
+		}
 	}
 	
 	// REQUIRED: Show any ad with this placement slug
