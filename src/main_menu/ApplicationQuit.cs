@@ -5,8 +5,8 @@ public class ApplicationQuit : MenuButton {
 	private bool iphone=false;
 	
 	// Use this for initialization
-	void Start () {
-	
+	protected override void Start () {
+		base.Start();
 	}
 	
 	// Update is called once per frame

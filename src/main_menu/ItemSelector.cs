@@ -16,7 +16,8 @@ public class ItemSelector : MenuButton {
 		price = 0;	
 	}
 	// Use this for initialization
-	void Start () {
+	protected override void Start () {
+		base.Start();
 		startNext = next;
 	}
 	

@@ -13,7 +13,7 @@ public abstract class MenuButton : Touchable {
 	public Material normalMaterial;
 	public bool mark = true;
 	
-	void Start () {
+	protected virtual void Start () {
 		
 		if(activeMesh != null)
 			activeMesh.renderer.enabled = false;

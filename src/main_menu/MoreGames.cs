@@ -4,8 +4,8 @@ public class MoreGames : MenuButton {
 	
 	public SfAd _moreGames;
 	// Use this for initialization
-	void Start () {
-	
+	protected override void Start () {
+		base.Start();
 	}
 	
 	// Update is called once per frame

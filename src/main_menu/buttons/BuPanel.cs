@@ -9,8 +9,8 @@ public class BuPanel : MenuButton {
 	public TextMesh have;
 	private int id;
 	// Use this for initialization
-	void Start () {
-	
+	protected override void Start () {
+		base.Start();
 	}
 	
 	// Update is called once per frame

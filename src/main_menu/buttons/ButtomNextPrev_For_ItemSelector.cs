@@ -4,8 +4,8 @@ public class ButtomNextPrev_For_ItemSelector : MenuButton {
 	
 	public bool next=true;
 	// Use this for initialization
-	void Start () {
-	
+	protected override void Start () {
+		base.Start();
 	}
 	
 	// Update is called once per frame

@@ -14,9 +14,9 @@ public class ChangeCameraMenu : MenuButton
 		}
 	}
 
-	private void Start ()
+	protected override void Start ()
 	{
-	
+		base.Start();
 	}
 
 	private void Update ()
