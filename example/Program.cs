@@ -11,7 +11,7 @@ public static class Program
 	{
 		GameHost.Start();
 		string line;
-		while ((line = Console.ReadLine()) != null && !EngineHost.QuitRequested)
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			Console.WriteLine("> " + line);
 			GameHost.Execute(line);

@@ -536,5 +536,16 @@ public class SparrowTests
 		World.Play("answer No", "wait 1", "answer Yes", "wait 1");
 		Assert.Equal(new[] { "confirm", "no" }, answers.got);
 		Assert.Null(GameObject.Find("sf.temp.dialog"));
+
+		// A dialog kept when done answers again when it is shown again.
+		SfStandardDialog kept = new GameObject("KeptDialog").AddComponent<SfStandardDialog>();
+		kept.destroyWhenDone = false;
+		kept.OnConfirm += () => answers.got.Add("yes");
+		EngineHost.Step();
+		kept.ShowDialog();
+		World.Play("answer Yes", "wait 1");
+		kept.ShowDialog();
+		World.Play("answer Yes", "wait 1");
+		Assert.Equal(new[] { "confirm", "no", "yes", "yes" }, answers.got);
 	}
 }

@@ -104,6 +104,7 @@ public class SfStandardDialog : MonoBehaviour
 
 	void SelectionDone ()
 	{
+		fireConfirm = fireCancel = processSelection = false;
 		if (destroyWhenDone)
 		{
 			Destroy (gameObject);
