@@ -250,7 +250,7 @@ public class MobManager : SingletonBehaviour<MobManager> {
 	{
 		var rnd = Random.Range(0f, totalWeight);
 
-		Mob pick = null;
+		Mob pick = mobs.LastOrDefault();
 
 		foreach(var mob in mobs)
 		{

@@ -141,9 +141,9 @@ public class StraightEndlessGenerator : MonoBehaviour
         if ((previousSegmentIdx + 1) % segmentPrefabList.Length == 0){
             if (OnGenerationListEOL != null) {
                 OnGenerationListEOL();
-                if (randomizedGeneration) {
-                    ShuffleSegments();
-                }
+            }
+            if (randomizedGeneration) {
+                ShuffleSegments();
             }
         }
         if (activeSegments.Count >= generateAhead) {

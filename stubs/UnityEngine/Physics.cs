@@ -22,6 +22,8 @@ namespace UnityEngine
 		public float mass = 1f, maxAngularVelocity = 7f;
 		public bool isKinematic;
 		public RigidbodyConstraints constraints;
+		// Forces wait for the next physics step, as in Unity: velocity reads the last step's value till then.
+		Vector3 velocityChange, angularVelocityChange;
 
 		// The body's pose is its transform's pose.
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -33,14 +35,12 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
-			if (!isKinematic) velocity += Change(force, mode);
+			if (!isKinematic) velocityChange += Change(force, mode);
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
-			if (isKinematic) return;
-			angularVelocity += Change(torque, mode);
-			if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
+			if (!isKinematic) angularVelocityChange += Change(torque, mode);
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
@@ -64,6 +64,10 @@ namespace UnityEngine
 		internal void Integrate(float dt)
 		{
 			if (isKinematic) return;
+			velocity += velocityChange;
+			angularVelocity += angularVelocityChange;
+			velocityChange = angularVelocityChange = Vector3.zero;
+			if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
 			RigidbodyConstraints c = constraints;
 			if ((c & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
 			if ((c & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;

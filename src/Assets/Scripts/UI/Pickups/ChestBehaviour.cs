@@ -15,7 +15,7 @@ public class ChestBehaviour : MonoBehaviour
 		rigidbody.AddForceAtPosition(Vector3.forward * 50f, Vector3.up + rigidbody.position, ForceMode.VelocityChange);
 	}
 
-	private void Update()
+	private void FixedUpdate()
 	{
 		rigidbody.AddForceAtPosition((Vector3.forward + Random.insideUnitSphere * 0.35f)*(GameManager.instance.speed-rigidbody.velocity.z), Vector3.up + rigidbody.position, ForceMode.VelocityChange);
 		if (rigidbody.position.z < GameManager.instance.playerTransform.position.z - 20)
