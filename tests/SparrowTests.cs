@@ -232,6 +232,13 @@ public class SparrowTests
 		Assert.Equal(2, VungleAndroid.shown.Count);
 		Assert.Equal("vungle", Last("sf-showAd")["provider"]);
 		Assert.Equal(510, sparrow.VcGetAmount());
+
+		// A prompt for a custom reward without its item leaves the ad to the next provider.
+		SfAd itemAd = AdOnClick("AdItem", "item=vungle-prompt;editor");
+		itemAd.rewards = SfAd.Rewards.Required;
+		itemAd.customRewards = SfAd.CustomRewards.Optional;
+		World.Play("message AdItem OnClick", "wait 1");
+		Assert.Equal("editor", Last("sf-showAd")["provider"]);
 	}
 
 	[Fact]

@@ -130,7 +130,12 @@ public class SfLibAdIntegrationVunglePrompt : SfLibAdIntegration {
         }
 
     }
-    public override bool canShowAd(string placement,SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) { return VungleAndroid.isVideoAvailable(); }
+    public override bool canShowAd(string placement,SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount)
+    {
+        // A rewarded ad needs the game for its prompt, and a custom reward its item.
+        Sparrow sfGame = Sparrow.GetInstance();
+        return VungleAndroid.isVideoAvailable() && (rw == SfAd.Rewards.Off || sfGame != null && (customRw == SfAd.CustomRewards.Off || vgUid != null && vgUid.Length > 0 && sfGame.VgGetItem(vgUid) != null));
+    }
 
     private void OnConfirm()
     {
